@@ -1,0 +1,6 @@
+namespace Artnet2Twinkly
+{
+    public class SingleNodeMapping : UniverseMapping
+    {
+    }
+}
