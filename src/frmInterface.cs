@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
-using Point = Artnet2Twinkly.GraphicsFunctions.Point;
 using Telerik.WinControls;
 using Newtonsoft.Json;
 using static Artnet2Twinkly.GeometricFunctions;
@@ -22,7 +21,6 @@ using System.Web;
 using Telerik.WinControls.Data;
 using System.Globalization;
 using System.Security.Cryptography;
-using Twinkly_xled;
 using Telerik.WinControls.RenderTransformers;
 namespace Artnet2Twinkly
 {
@@ -548,7 +546,7 @@ namespace Artnet2Twinkly
                             {
 
                                 UpdateStartChannelByChannel(savedStringInfo.StartChannel);
-                                UpdateEndChannelByChannel(savedStringInfo.StartChannel + savedStringInfo.Length - 1);
+                                UpdateEndChannelByChannel(savedStringInfo.GetEndChannel());
                                 chkEnableStream.CheckState = savedStringInfo.StreamTo ? CheckState.Checked : CheckState.Unchecked;
                                 chkEnableFrameLimiter.CheckState = savedStringInfo.DisableFrameLimiter ? CheckState.Unchecked : CheckState.Checked;
                                 numFPS.NullableValue = savedStringInfo.TargetFramerate == null ? null : savedStringInfo.TargetFramerate;
@@ -630,7 +628,7 @@ namespace Artnet2Twinkly
                             if (savedStringInfo != null)
                             {
                                 UpdateStartChannelByChannel(savedStringInfo.StartChannel);
-                                UpdateEndChannelByChannel(savedStringInfo.StartChannel + savedStringInfo.Length - 1);
+                                UpdateEndChannelByChannel(savedStringInfo.GetEndChannel());
                                 chkEnableStream.CheckState = savedStringInfo.StreamTo ? CheckState.Checked : CheckState.Unchecked;
                                 chkEnableFrameLimiter.CheckState = savedStringInfo.DisableFrameLimiter ? CheckState.Unchecked : CheckState.Checked;
                                 numFPS.NullableValue = savedStringInfo.TargetFramerate == null ? null : savedStringInfo.TargetFramerate;

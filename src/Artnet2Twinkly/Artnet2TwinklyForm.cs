@@ -1,12 +1,9 @@
-using Artnet2Twinkly.Art_Objects;
-using Artnet2Twinkly.LEDStringObjects;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using Artnet2Twinkly.Crypto;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -108,6 +105,7 @@ namespace Artnet2Twinkly
             public string ParentName { get; set; }
             public string ParentMacAddress { get; set; }
         }
+#if OTHER_VERSION // SetSelectedByName and AddDevice are written against another version's form and have no callers
         public async void SetSelectedByName(string selectedName, string selectedMacAddress = null, bool stealNextDevice = false)
         {
             bool isMultiCast = DBFunctions.SettingValues.Protocol == 4;
@@ -305,5 +303,6 @@ namespace Artnet2Twinkly
 
             return null;
         }
+#endif
     }
 }

@@ -99,7 +99,7 @@ namespace Artnet2Twinkly
 
         public static bool GetIsElevated()
         {
-            return WindowsIdentity.GetCurrent().Owner!.IsWellKnown(WellKnownSidType.BuiltinAdministratorsSid);
+            return Environment.OSVersion.Platform == PlatformID.Win32NT && WindowsIdentity.GetCurrent().Owner!.IsWellKnown(WellKnownSidType.BuiltinAdministratorsSid);
         }
 
         [STAThread]

@@ -5,12 +5,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Net.Http;
 using System.Windows.Forms;
-using LayoutEditor;
 using System.Media;
 using Telerik.WinControls.UI;
 using Newtonsoft.Json;
 using System.Drawing;
-using MakePlayList;
 using System.Net.NetworkInformation;
 
 namespace Artnet2Twinkly
@@ -212,7 +210,7 @@ namespace Artnet2Twinkly
 
             // if there are more than 1 string on this controller, show them each in a sub node
             MyTreeNode subNode;
-            if (singleStringInfo.Config.Strings.Length > 1 && DBFunctions.SettingValues.Protocol != (int)PROTOCOL_TYPE.Hue)
+            if (singleStringInfo.Config.Strings.Length > 1)
             {
                 foreach (LEDString lString in singleStringInfo.Config.Strings)
                 {
@@ -295,7 +293,7 @@ namespace Artnet2Twinkly
                         SavedStringInfo stringInfo = DBFunctions.GetSavedStringInfoByGestalt(element.Value.Gestalt);
 
                         //if the streamTo box is true put in the rt mode
-                        if (stringInfo != null && stringInfo.StreamTo && DBFunctions.SettingValues.Protocol != (int)PROTOCOL_TYPE.Hue)
+                        if (stringInfo != null && stringInfo.StreamTo)
                         {
                             await element.Value.SetMode("rt", true);
                         }

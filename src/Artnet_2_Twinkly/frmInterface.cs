@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Artnet2Twinkly.Artnet;
 using Newtonsoft.Json;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;

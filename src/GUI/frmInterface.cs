@@ -250,7 +250,7 @@ namespace Artnet2Twinkly
                 var bmp = new Bitmap(state.Width, state.Height);
                 using (Graphics g = Graphics.FromImage(bmp))
                 {
-                    bool isMovieSchedule = state.Protocol == (int)TwinklyWebApi.Protocol.MovieSchedule;
+                    bool isMovieSchedule = state.Protocol == (int)PROTOCOL_TYPE.DMX;
                     var isTestMode = state.IsTestMode;
                     decimal scaleFactor = Math.Min(
                         (decimal)state.Width / new decimal(326),

@@ -1734,6 +1734,14 @@ namespace Artnet2Twinkly
             SelectManualRange(((RadMultiColumnComboBox)sender).Text);
         }
 
+        private void cbSubModels_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (cbSubModels.DataSource is List<SubmodelData> submodels && cbSubModels.SelectedIndex >= 0 && cbSubModels.SelectedIndex < submodels.Count)
+            {
+                txtSubmodelName.Text = submodels[cbSubModels.SelectedIndex].Name;
+            }
+        }
+
         private void btnSaveSubmodel_Click(object sender, EventArgs e)
         {
             try

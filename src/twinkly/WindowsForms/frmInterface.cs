@@ -12,7 +12,6 @@ using System.Timers;
 using System.Net;
 using System.Drawing.Imaging;
 using Newtonsoft.Json;
-using DTO;
 using Artnet2Twinkly;
 using Telerik.WinControls.UI;
 using System.Reflection.Emit;
@@ -275,10 +274,10 @@ namespace Artnet2Twinkly
 
         public void PopulateArtnetTextbox()
         {
-            var isArtnet = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.ARTNET;
-            var isSACN = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.SACN;
+            var isArtnet = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.Artnet;
+            var isSACN = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.E131;
             var isDDP = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.DDP;
-            var isTwinklySACN = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.TWINKLYSACN;
+            var isTwinklySACN = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.E131;
             String output = "<html>";
             if (_streaming)
             {
@@ -515,6 +514,7 @@ namespace Artnet2Twinkly
 
         public async Task<String> SingleStringLogin(String ipAddress, Boolean addToRetryList = true)
         {
+#if OTHER_VERSION // written against another version's StringInfo; this version's login is singleStringLogin
             if (ipAddress != null && !AllStrings.stringInfo.ContainsKey(AllStrings.GetStringCount() + 1))
             {
                 Int32 mapKey = AllStrings.GetStringCount() + 1;
@@ -612,6 +612,9 @@ namespace Artnet2Twinkly
             }
 
             return "";
+#else
+            return await singleStringLogin(ipAddress, addToRetryList);
+#endif
         }
 
         private void AddToRetryList(String ipAddress)

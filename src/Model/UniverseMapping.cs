@@ -1,0 +1,7 @@
+namespace Artnet2Twinkly
+{
+    public class UniverseMapping
+    {
+        public int StartChannel { get; set; }
+    }
+}
