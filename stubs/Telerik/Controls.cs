@@ -216,6 +216,8 @@ namespace Telerik.WinControls.UI
 
     public class RadCheckBox : CheckBox, RadControl, ISupportInitialize
     {
+        private ToggleState _reportedState;
+
         public event StateChangedEventHandler ToggleStateChanged;
 
         public string ThemeName { get; set; }
@@ -242,10 +244,26 @@ namespace Telerik.WinControls.UI
             set => base.Text = Markup.ToPlain(value);
         }
 
+        protected override void OnCheckedChanged(EventArgs e)
+        {
+            base.OnCheckedChanged(e);
+            ReportToggleState();
+        }
+
         protected override void OnCheckStateChanged(EventArgs e)
         {
             base.OnCheckStateChanged(e);
-            ToggleStateChanged?.Invoke(this, new StateChangedEventArgs(ToggleState));
+            ReportToggleState();
+        }
+
+        private void ReportToggleState()
+        {
+            ToggleState state = ToggleState;
+            if (state != _reportedState)
+            {
+                _reportedState = state;
+                ToggleStateChanged?.Invoke(this, new StateChangedEventArgs(state));
+            }
         }
 
         void ISupportInitialize.BeginInit() => SuspendLayout();
@@ -268,13 +286,7 @@ namespace Telerik.WinControls.UI
         public new decimal Value
         {
             get => base.Value;
-            set
-            {
-                _isNull = false;
-                base.Value = Math.Max(Minimum, Math.Min(Maximum, value));
-                UpdateEditText();
-                ReportNullableValue();
-            }
+            set => ApplyValue(() => base.Value = Math.Max(Minimum, Math.Min(Maximum, value)));
         }
 
         public decimal? NullableValue
@@ -297,6 +309,19 @@ namespace Telerik.WinControls.UI
                     ReportNullableValue();
                 }
             }
+        }
+
+        private void ApplyValue(Action change)
+        {
+            decimal before = base.Value;
+            bool wasNull = _isNull;
+            _isNull = false;
+            change();
+            if (wasNull && base.Value == before)
+            {
+                UpdateEditText();
+            }
+            ReportNullableValue();
         }
 
         private void ReportNullableValue()
@@ -343,21 +368,9 @@ namespace Telerik.WinControls.UI
             ReportNullableValue();
         }
 
-        public override void UpButton()
-        {
-            _isNull = false;
-            base.UpButton();
-            UpdateEditText();
-            ReportNullableValue();
-        }
+        public override void UpButton() => ApplyValue(() => base.UpButton());
 
-        public override void DownButton()
-        {
-            _isNull = false;
-            base.DownButton();
-            UpdateEditText();
-            ReportNullableValue();
-        }
+        public override void DownButton() => ApplyValue(() => base.DownButton());
     }
 
     public class RadHScrollBar : HScrollBar, RadControl, ISupportInitialize
@@ -372,6 +385,18 @@ namespace Telerik.WinControls.UI
 
     public class RadDateTimePicker : DateTimePicker, RadControl, ISupportInitialize
     {
+        public override string Text
+        {
+            get => base.Text;
+            set
+            {
+                if (DateTime.TryParse(value, out DateTime date))
+                {
+                    Value = date;
+                }
+            }
+        }
+
         void ISupportInitialize.BeginInit() => SuspendLayout();
         void ISupportInitialize.EndInit() => ResumeLayout();
     }
