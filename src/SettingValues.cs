@@ -33,5 +33,6 @@ namespace Artnet2Twinkly
 		public int Protocol { get; set; } = 1;
 		public bool UniverseMode { get; set; } = false;
 		public string DefaultExportType { get; set; } = EXPORT_TYPE.XLIGHTS;
+		public string TwinklyWebApiUrl { get; set; } = "https://api.twinkly.com/v2/";
 	}
 }

@@ -10,18 +10,9 @@ namespace Artnet2Twinkly
 {
     public static class TwinklyWebApi
     {
-        // Base address of Twinkly's cloud web API; to be replaced by a setting (same default).
-        public static string BaseAddress = "https://api.twinkly.com/v2/";
-
         public static ApiKey TwinklyWebApiKey { get; } = new ApiKey();
 
         private static readonly HttpClient _httpClient = new HttpClient();
-
-        // Compared with SettingValues.Protocol; the DMX command mode is PROTOCOL_TYPE.DMX (4).
-        public enum Protocol
-        {
-            MovieSchedule = 4
-        }
 
         // Product-code prefixes (inferred): Squares "TWQ...", Line "TWL...", tree topper "TWTT...".
         private const string SquarePrefix = "TWQ", LinePrefix = "TWL", TreeTopperPrefix = "TWTT";
@@ -133,7 +124,7 @@ namespace Artnet2Twinkly
 
         internal static Task<HttpResponseMessage> SendAsync(HttpMethod method, string path, HttpContent content)
         {
-            var request = new HttpRequestMessage(method, BaseAddress.TrimEnd('/') + "/" + path) { Content = content };
+            var request = new HttpRequestMessage(method, DBFunctions.SettingValues.TwinklyWebApiUrl.TrimEnd('/') + "/" + path) { Content = content };
             if (!string.IsNullOrEmpty(TwinklyWebApiKey.AccessToken))
             {
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", TwinklyWebApiKey.AccessToken);

@@ -19,7 +19,7 @@ namespace Telerik.WinControls.UI
             Text = text;
         }
 
-        public string Text { get; set; }
+        public string Text { get; }
 
         public override string ToString() => Text;
     }
@@ -81,7 +81,7 @@ namespace Telerik.WinControls.UI
             base.OnSelectedIndexChanged(e);
             if (SelectedIndex >= 0)
             {
-                SelectedIndexChanged?.Invoke(this, new PositionChangedEventArgs(SelectedIndex));
+                SelectedIndexChanged?.Invoke(this, new PositionChangedEventArgs());
             }
         }
 

@@ -92,12 +92,6 @@ namespace Telerik.WinControls.UI.Data
 
     public class PositionChangedEventArgs : EventArgs
     {
-        public PositionChangedEventArgs(int position)
-        {
-            Position = position;
-        }
-
-        public int Position { get; }
     }
 }
 
