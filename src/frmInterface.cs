@@ -563,13 +563,20 @@ namespace Artnet2Twinkly
                             await AllStrings.StealSingleDevice(0, selectedName);
                             _stealNextDevice = false;
                         }
+                        SavedStringInfo savedStringInfo = DBFunctions.GetSavedStringInfoByMacAddress(selectedMacAddress);
+                        UpdateStartChannelByChannel(savedStringInfo?.StartChannel);
+                        chkEnableStream.CheckState = (savedStringInfo?.StreamTo ?? true) ? CheckState.Checked : CheckState.Unchecked;
+                        chkEnableFrameLimiter.CheckState = (savedStringInfo?.DisableFrameLimiter ?? true) ? CheckState.Unchecked : CheckState.Checked;
+                        numFPS.NullableValue = savedStringInfo?.TargetFramerate;
+                        numAspectRatioXY.Value = savedStringInfo?.XYAspectRatio ?? 1;
+                        numAspectRatioXZ.Value = savedStringInfo?.XZAspectRatio ?? 1;
                         if (AllStrings.stringInfo.FirstOrDefault(x => x.Value?.Gestalt?.DeviceName == selectedName).Value.Gestalt?.NumberOfLeds <= 1000)
                         {
-                            SetControlVisibility(false, false, false, false, false, false, true, true);
+                            SetControlVisibility(true, true, false, false, false, false, true, true);
                         }
                         else
                         {
-                            SetControlVisibility(false, false, false, false, false, false, false, true);
+                            SetControlVisibility(true, true, false, false, false, false, false, true);
                         }
                     }
                 }

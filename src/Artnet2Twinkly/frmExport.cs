@@ -624,7 +624,7 @@ namespace Artnet2Twinkly
                     if (result == DialogResult.OK)
                     {
                         System.IO.File.WriteAllText(this.dlgExportFile.FileName, sb.ToString());
-                        System.Diagnostics.Process.Start(System.IO.Path.GetDirectoryName(this.dlgExportFile.FileName));
+                        System.Diagnostics.Process.Start("explorer.exe", System.IO.Path.GetDirectoryName(this.dlgExportFile.FileName)); // Mono cannot shell-open a folder; explorer.exe is what Windows opens it with
                     }
                 }
             }

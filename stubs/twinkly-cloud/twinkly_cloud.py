@@ -84,7 +84,7 @@ def load_products(path):
             "name": entry["name"], "ledCount": total,
             "ledProfile": devices[0]["device"]["ledProfile"] if devices else "RGB",
             "installation": installation,
-            "layout": {"aspectXY": layout.get("aspectXY", aspect), "aspectXZ": layout.get("aspectXZ", 0.0),
+            "layout": {"aspectXY": layout.get("aspectXY", aspect), "aspectXZ": layout.get("aspectXZ", 1.0),
                        "source": layout.get("source", source), "coords": compress_coords(coords)},
             "devices": devices})
     return products

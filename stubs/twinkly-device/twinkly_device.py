@@ -3,6 +3,7 @@
 # line, each answering HTTP on port 80 from its own state, printing the real-time frames it receives on UDP 7777, and
 # answering the discovery broadcast on UDP 5555. Run as root (port 80), e.g.:
 #   python3 twinkly_device.py --device 127.0.0.2,name=Tree,leds=250,layout=3d --device 127.0.0.3,profile=RGBW,leds=100
+# (strings=N splits a device's LEDs into N strings in its led/config, as on a controller with several outputs)
 import argparse
 import base64
 import hashlib
@@ -42,7 +43,7 @@ def make_layout(kind, leds):
 
 
 class Device:
-    def __init__(self, ip, name=None, mac=None, leds=250, profile="RGB", layout="linear"):
+    def __init__(self, ip, name=None, mac=None, leds=250, profile="RGB", layout="linear", strings=1):
         octets = [int(x) for x in ip.split(".")]
         self.ip = ip
         self.mac = (mac or "98:cd:ac:%02x:%02x:%02x" % tuple(octets[1:])).lower()
@@ -53,7 +54,11 @@ class Device:
         if layout not in ("linear", "2d", "3d"):
             raise ValueError("layout must be linear, 2d or 3d")
         self.leds = int(leds)
-        self.strings = [{"first_led_id": 0, "length": self.leds}]
+        count = int(strings)
+        if not 1 <= count <= self.leds:
+            raise ValueError("strings must be between 1 and the LED count")
+        bounds = [self.leds * i // count for i in range(count + 1)]
+        self.strings = [{"first_led_id": bounds[i], "length": bounds[i + 1] - bounds[i]} for i in range(count)]
         self.layout = make_layout(layout, self.leds)
         self.layout_uuid = str(uuid.uuid4()).upper()
         self.uuid = str(uuid.uuid4()).upper()
@@ -379,7 +384,7 @@ def parse_device(text):
     options = {}
     for part in parts[1:]:
         key, _, value = part.partition("=")
-        if key not in ("name", "mac", "leds", "profile", "layout"):
+        if key not in ("name", "mac", "leds", "profile", "layout", "strings"):
             raise argparse.ArgumentTypeError("unknown device option: " + key)
         options[key] = value
     return dict(options, ip=parts[0])
@@ -388,8 +393,8 @@ def parse_device(text):
 def main():
     parser = argparse.ArgumentParser(description="Stand-in for Twinkly LED devices on loopback addresses.")
     parser.add_argument("--device", action="append", type=parse_device, default=[],
-                        help="IP[,name=..][,mac=..][,leds=N][,profile=RGB|RGBW][,layout=2d|3d|linear] (repeatable)")
-    parser.add_argument("--file", help='JSON file: [{"ip": "127.0.0.2", "name": "..", "mac": "..", "leds": 250, "profile": "RGB", "layout": "2d"}, ...]')
+                        help="IP[,name=..][,mac=..][,leds=N][,profile=RGB|RGBW][,layout=2d|3d|linear][,strings=N] (repeatable)")
+    parser.add_argument("--file", help='JSON file: [{"ip": "127.0.0.2", "name": "..", "mac": "..", "leds": 250, "profile": "RGB", "layout": "2d", "strings": 2}, ...]')
     args = parser.parse_args()
     specs = list(args.device)
     if args.file:

@@ -622,7 +622,7 @@ namespace Artnet2Twinkly
 
                 x = (float)x / 160 - 1;
                 y = (float)(240 - y) / 240;
-                z = (float)(320 - z) / 160;
+                z = (float)(160 - z) / 160; // inverse of Layout's mapped Z = (1 - z) * 160 (320 - z added 1 to every committed z)
                 _singleStringInfo.Layout.Coordinates[i].X = x;
                 _singleStringInfo.Layout.Coordinates[i].Y = y;
                 _singleStringInfo.Layout.Coordinates[i].Z = z;
@@ -695,6 +695,7 @@ namespace Artnet2Twinkly
 
         private void frmEditLayout_Resize(object sender, EventArgs e)
         {
+            if (_previewLedCoordsLength == 0) return; // Mono autoscales (resizes) the form inside InitializeComponent, before the layout is loaded
             AppendUndoRecord(true);
             _scaling = Math.Min(pbLayoutPreview.Width / 320.0f, pbLayoutPreview.Height / 240.0f);
             UndoEdit();
