@@ -51,14 +51,15 @@ namespace Artnet2Twinkly
             }
         }
 
-        public static async Task StealSingleDevice(int key, string deviceName)
+        // "Add Device To Group": the device clicked next joins the group as a slave (Connection.SetGroup).
+        public static async Task StealSingleDevice(int key, string deviceName, string groupName)
         {
             StringInfo singleStringInfo = stringInfo.TryGetValue(key, out StringInfo byKey) && byKey != null
                 ? byKey
                 : stringInfo.Values.FirstOrDefault(x => x?.Gestalt?.DeviceName == deviceName);
             if (singleStringInfo?.OAuth != null)
             {
-                await Connection.RefreshOauth(singleStringInfo.OAuth.IPAddress);
+                await Connection.SetGroup(singleStringInfo, groupName);
             }
         }
     }

@@ -560,7 +560,7 @@ namespace Artnet2Twinkly
                     {
                         if (stealNextDevice)
                         {
-                            await AllStrings.StealSingleDevice(0, selectedName);
+                            await AllStrings.StealSingleDevice(0, selectedName, _groupToAddTo);
                             _stealNextDevice = false;
                         }
                         SavedStringInfo savedStringInfo = DBFunctions.GetSavedStringInfoByMacAddress(selectedMacAddress);
@@ -570,13 +570,14 @@ namespace Artnet2Twinkly
                         numFPS.NullableValue = savedStringInfo?.TargetFramerate;
                         numAspectRatioXY.Value = savedStringInfo?.XYAspectRatio ?? 1;
                         numAspectRatioXZ.Value = savedStringInfo?.XZAspectRatio ?? 1;
+                        bool is3d = AllStrings.stringInfo.FirstOrDefault(x => x.Value?.Gestalt?.DeviceName == selectedName).Value.Layout?.Source == "3d"; // logged out, the device's own layout says 3d (shows the rotation scrollbar)
                         if (AllStrings.stringInfo.FirstOrDefault(x => x.Value?.Gestalt?.DeviceName == selectedName).Value.Gestalt?.NumberOfLeds <= 1000)
                         {
-                            SetControlVisibility(true, true, false, false, false, false, true, true);
+                            SetControlVisibility(true, true, false, false, is3d, false, true, true);
                         }
                         else
                         {
-                            SetControlVisibility(true, true, false, false, false, false, false, true);
+                            SetControlVisibility(true, true, false, false, is3d, false, false, true);
                         }
                     }
                 }

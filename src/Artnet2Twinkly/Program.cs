@@ -323,7 +323,7 @@ namespace Artnet2Twinkly
                                 string formData = reader.ReadToEnd();
                                 if( formData.Length > 7 )
                                 {
-                                    formData = formData.Replace("+", " ");
+                                    formData = WebUtility.UrlDecode(formData); // a browser's form post also encodes the "(" and ")" of the device text
                                     formData = formData.Substring(7);
                                     ((frmInterface)frmInterface).SelectNodeByText(formData);
                                 }
@@ -509,7 +509,7 @@ namespace Artnet2Twinkly
             if (channelNum != null)
             {
                 int UniverseNum = (int)Math.Ceiling((double)channelNum / DBFunctions.SettingValues.UniverseLength) + (DBFunctions.SettingValues.StartingUniverse - 1);
-                int ChannelNum = (int)((double)channelNum % DBFunctions.SettingValues.UniverseLength);
+                int ChannelNum = (int)((double)(channelNum - 1) % DBFunctions.SettingValues.UniverseLength) + 1;
 
                 return new UniverseAndChannel { Universe = UniverseNum, Channel = ChannelNum };
             }

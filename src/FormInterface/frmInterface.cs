@@ -274,12 +274,12 @@ namespace Artnet2Twinkly
             {
                 var json = Newtonsoft.Json.JsonConvert.SerializeObject(layout);
                 File.WriteAllText(sfd.FileName, json);
-                Process.Start(Path.GetDirectoryName(sfd.FileName));
+                Process.Start("explorer.exe", Path.GetDirectoryName(sfd.FileName)); // Mono cannot shell-open a folder; explorer.exe is what Windows opens it with
             }
         }
 
         private async void mnuRestoreLayout_Click(object sender, EventArgs e) {
-            OpenFileDialog dlgExportFile = new OpenFileDialog();
+            OpenFileDialog dlgLoadFile = new OpenFileDialog(); // was dlgExportFile: the code below uses dlgLoadFile, a field nothing creates
             bool isLoggedIn = Program.GetIsLoggedIn();
 
             var justTheLayout = new Layout();

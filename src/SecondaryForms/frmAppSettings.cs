@@ -183,7 +183,7 @@ namespace Artnet2Twinkly
             {
                 System.IO.File.WriteAllText(saveFileDialog.FileName, DBFunctions.GetInitializationLog());
 
-                System.Diagnostics.Process.Start(Path.GetDirectoryName(saveFileDialog.FileName));
+                System.Diagnostics.Process.Start("explorer.exe", Path.GetDirectoryName(saveFileDialog.FileName)); // Mono cannot shell-open a folder; explorer.exe is what Windows opens it with
 
             }
         }
@@ -238,7 +238,7 @@ namespace Artnet2Twinkly
                 }
 
 
-                    System.Diagnostics.Process.Start(Path.GetDirectoryName(saveFileDialog.FileName));
+                    System.Diagnostics.Process.Start("explorer.exe", Path.GetDirectoryName(saveFileDialog.FileName)); // Mono cannot shell-open a folder; explorer.exe is what Windows opens it with
 
             }
         }
@@ -276,7 +276,7 @@ namespace Artnet2Twinkly
 
         private void btnOpenFolder_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(DBFunctions.GetPath());
+            System.Diagnostics.Process.Start("explorer.exe", DBFunctions.GetPath()); // Mono cannot shell-open a folder; explorer.exe is what Windows opens it with
         }
 
         private void ddlProtocol_SelectedIndexChanged(object sender, Telerik.WinControls.UI.Data.PositionChangedEventArgs e)

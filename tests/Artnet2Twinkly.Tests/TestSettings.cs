@@ -10,6 +10,11 @@ namespace Artnet2Twinkly.Tests
         // Points the program's settings folder at a new empty folder and returns it.
         public static string NewSettingsFolder()
         {
+            // the last test's main window is closed, but its timer would still call it after 30 s (the program ends instead)
+            if (Program.frmInterface is frmInterface last)
+            {
+                ((System.Timers.Timer)typeof(frmInterface).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(last)).Stop();
+            }
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "a2t-tests-" + Guid.NewGuid().ToString("N")));
             Directory.CreateDirectory(DBFunctions.GetPath());
             return DBFunctions.GetPath();
