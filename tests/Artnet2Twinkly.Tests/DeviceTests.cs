@@ -1,0 +1,413 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using Telerik.WinControls.UI;
+using Xunit;
+using Node = Artnet2Twinkly.frmInterface.MyTreeNode;
+
+namespace Artnet2Twinkly.Tests
+{
+    // Jobs 2 and 3: adding devices (by IP, by automatic search, virtual grids), mapping and saving them, removing them,
+    // and logging into the saved ones again at start.
+    public class DeviceTests
+    {
+        private static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        private static frmInterface Start(string folder = null)
+        {
+            folder = folder ?? TestSettings.NewSettingsFolder();
+            TestSettings.Write(folder, "SettingValues.json", new SettingValues { SkipLicenseWarning = true, DisableAutomaticLoginPrompt = true });
+            AllStrings.stringInfo.Clear();
+            DBFunctions.Initialize();
+            Assert.True(Program.TryBindListenerOnFreePort(out Program.listener, out Program.url));
+            var form = new frmInterface();
+            Program.frmInterface = form;
+            form.Show();
+            return form;
+        }
+
+        private static void Close(frmInterface form)
+        {
+            Field<System.Timers.Timer>(form, "timer").Stop(); // a closed window's timer would still call it (the program ends instead)
+            form.Close();
+            Program.listener.Stop();
+        }
+
+        private static void Until(frmInterface form, Func<bool> condition, int milliseconds = 10000)
+        {
+            Assert.True(TestSettings.PumpUntil(condition, milliseconds), string.Join(", ", Nodes(form).Select(x => x.Text + "[" + x.Nodes.Count + "]"))
+                + "\n" + new string(DBFunctions.GetInitializationLog().Reverse().Take(3000).Reverse().ToArray()));
+        }
+
+        private static Node[] Nodes(frmInterface form)
+        {
+            return Field<RadTreeView>(form, "tvStrings").Nodes.Cast<Node>().ToArray();
+        }
+
+        private static Node Find(frmInterface form, string name)
+        {
+            return Nodes(form).SelectMany(x => new[] { x }.Concat(x.Nodes.Cast<Node>())).FirstOrDefault(x => x.Name == name);
+        }
+
+        private static void Select(frmInterface form, Node node)
+        {
+            Field<RadTreeView>(form, "tvStrings").SelectedNode = node;
+        }
+
+        // Runs act while a timer answers its dialogs: the add dialog is filled in by fill, message boxes are answered with
+        // answer; the message texts are returned.
+        private static List<string> Answering(Action act, Action<frmAddDevice> fill = null, DialogResult answer = DialogResult.OK)
+        {
+            var texts = new List<string>();
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray())
+                    {
+                        if (f is frmAddDevice add && fill != null)
+                        {
+                            var x = fill;
+                            fill = null;
+                            x(add);
+                        }
+                        else if (f.GetType().Name == "MessageBoxForm")
+                        {
+                            texts.Add(Field<string>(f, "msgbox_text"));
+                            f.DialogResult = answer;
+                        }
+                    }
+                };
+                timer.Start();
+                act();
+            }
+            return texts;
+        }
+
+        private static List<string> AddByIp(frmInterface form, string ip)
+        {
+            return Answering(() => Field<RadButton>(form, "btnAddDevice").PerformClick(), add =>
+            {
+                Field<RadTextBox>(add, "txtIPAddress").Text = ip;
+                Field<RadButton>(add, "btnManualAddTwinkly").PerformClick();
+            });
+        }
+
+        [Fact]
+        public void AddByIpShowsDevicesSubstringsAndGroupsAndRefusesAnIpInUse()
+        {
+            using (var devices = StandIn.Devices("127.0.0.20,name=Porch,leds=100", "127.0.0.21,name=Tree,leds=250,strings=2", "127.0.0.22,name=Star,leds=50"))
+            {
+                var star = Connection.Login("127.0.0.22").Result;
+                Assert.True(Connection.SetGroup(star, "Garden").Result);
+                var form = Start();
+                try
+                {
+                    foreach (string ip in new[] { "127.0.0.20", "127.0.0.21", "127.0.0.22" })
+                    {
+                        Assert.Empty(AddByIp(form, ip));
+                    }
+                    Until(form, () => Find(form, "Star") != null && Find(form, "Tree")?.Nodes.Count == 2);
+                    Assert.Equal(new[] { "Garden", "Porch", "Tree" }, Nodes(form).Select(x => x.Name).OrderBy(x => x));
+                    Assert.Equal(new[] { "Tree_1_125", "Tree_126_250" }, Find(form, "Tree").Nodes.Select(x => x.Text));
+                    Assert.Equal(frmInterface.DeviceType.Group, ((Node)Find(form, "Star").Parent).DeviceType);
+                    Assert.True(Find(form, "Porch").IsFound);
+                    Assert.Contains("127.0.0.21 GET /xled/v1/led/movie/config 200", devices.Output);
+
+                    Assert.Equal(new[] { "This IP Address already belongs to Porch." }, AddByIp(form, "127.0.0.20"));
+                    Assert.Equal(3, AllStrings.stringInfo.Count);
+                    Select(form, Find(form, "Garden"));
+                    Assert.Equal(new[] { "You cannot directly delete groups or categories." }, Answering(() => Field<RadButton>(form, "btnRemove").PerformClick()));
+                }
+                finally
+                {
+                    Close(form);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnUnreachableSavedIpStaysOnTheRetryListAndTheTimerLogsIntoItOnceItAnswers()
+        {
+            string folder = TestSettings.NewSettingsFolder();
+            TestSettings.Write(folder, "SavedStringInfoList.json", new List<SavedStringInfo>
+            {
+                new SavedStringInfo { ID = 1, StringName = "Shed", MacAddress = "98:cd:ac:00:00:17", IPAddress = "127.0.0.23", StartChannel = 1 }
+            });
+            var form = Start(folder);
+            try
+            {
+                Until(form, () => Field<List<string>>(form, "retryList").Contains("127.0.0.23"), 3000);
+                TestSettings.PumpUntil(() => false, 1000);
+                Assert.False(Find(form, "Shed").IsFound);
+                using (StandIn.Devices("127.0.0.23,name=Shed,leds=20"))
+                {
+                    typeof(frmInterface).GetField("lastRefresh", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, DateTime.MinValue);
+                    Until(form, () => Find(form, "Shed")?.IsFound == true);
+                    Assert.DoesNotContain("127.0.0.23", Field<List<string>>(form, "retryList"));
+                }
+            }
+            finally
+            {
+                Close(form);
+            }
+        }
+
+        // TwinklyDetector broadcasts on the machine's interfaces, so this test runs itself again inside a network namespace
+        // of its own (two ends of a veth pair, both in it; the devices are on the far end), where nothing leaves the machine.
+        [Fact]
+        public void AutomaticSearchAddsTheDevicesItFindsInsideANetworkNamespace()
+        {
+            if (Environment.GetEnvironmentVariable("A2T_IN_NETNS") == null)
+            {
+                string ns = "a2t-devtest-" + Process.GetCurrentProcess().Id;
+                Func<string, string, string> run = (file, args) =>
+                {
+                    var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                    string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                    p.WaitForExit();
+                    Assert.True(p.ExitCode == 0, file + " " + args + ": " + output);
+                    return output;
+                };
+                run("ip", "netns add " + ns);
+                try
+                {
+                    foreach (string args in new[] { "link add v0 type veth peer name v1", "addr add 10.203.0.1/24 dev v0", "addr add 10.203.0.2/24 dev v1",
+                        "addr add 10.203.0.3/24 dev v1", "link set lo up", "link set v0 up", "link set v1 up", "route add default via 10.203.0.2 dev v0" })
+                    {
+                        run("ip", "-n " + ns + " " + args);
+                    }
+                    string runner = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe");
+                    string output = run("ip", "netns exec " + ns + " env A2T_IN_NETNS=1 mono " + runner + " " + typeof(DeviceTests).Assembly.Location
+                        + " -noshadow -method " + typeof(DeviceTests).FullName + "." + nameof(AutomaticSearchAddsTheDevicesItFindsInsideANetworkNamespace));
+                    Assert.Contains("Total: 1, Errors: 0, Failed: 0", output);
+                }
+                finally
+                {
+                    run("ip", "netns del " + ns);
+                }
+                return;
+            }
+            using (StandIn.Devices("10.203.0.2,name=Porch,leds=100", "10.203.0.3,name=Tree,leds=50"))
+            {
+                var form = Start();
+                try
+                {
+                    Assert.Empty(AddByIp(form, "10.203.0.3"));
+                    Answering(() => Field<RadButton>(form, "btnAddDevice").PerformClick(), add => Field<RadButton>(add, "btnAutoSearchTwinkly").PerformClick());
+                    Until(form, () => Find(form, "Porch")?.IsFound == true, 20000);
+                    Assert.Equal(new[] { "Porch", "Tree" }, Nodes(form).Select(x => x.Name).OrderBy(x => x));
+                    Assert.Equal(2, AllStrings.stringInfo.Count);
+                }
+                finally
+                {
+                    Close(form);
+                }
+            }
+        }
+
+        [Fact]
+        public void AStringMappedAndSavedIsStoredWithItsEndChannelAndUnsavedEditsAreAskedAbout()
+        {
+            using (StandIn.Devices("127.0.0.24,name=Porch,leds=100", "127.0.0.25,name=Tree,leds=100,profile=RGBW"))
+            {
+                var form = Start();
+                try
+                {
+                    AddByIp(form, "127.0.0.24");
+                    AddByIp(form, "127.0.0.25");
+                    Until(form, () => Find(form, "Porch") != null && Find(form, "Tree") != null);
+                    var start = Field<RadSpinEditor>(form, "numStartChannel");
+                    Action save = () => Field<RadButton>(form, "btnSaveChannel").PerformClick();
+                    Select(form, Find(form, "Porch"));
+                    Assert.Equal(new[] { "Start channel is required." }, Answering(save));
+
+                    start.NullableValue = 1;
+                    Field<RadCheckBox>(form, "chkEnableFrameLimiter").Checked = true;
+                    Field<RadSpinEditor>(form, "numFPS").NullableValue = 25;
+                    Assert.Empty(Answering(save));
+                    Assert.Equal("300", Field<RadTextBox>(form, "txtEndChannel").Text);
+                    Assert.Equal("Porch  (1-300)", Find(form, "Porch").Text);
+                    var saved = Newtonsoft.Json.JsonConvert.DeserializeObject<List<SavedStringInfo>>(File.ReadAllText(Path.Combine(DBFunctions.GetPath(), "SavedStringInfoList.json"))).Single();
+                    Assert.Equal(new object[] { "Porch", 1, "127.0.0.24", "98:cd:ac:00:00:18", false, 25 }, new object[] { saved.StringName, saved.StartChannel, saved.IPAddress, saved.MacAddress, saved.DisableFrameLimiter, saved.TargetFramerate });
+
+                    Select(form, Find(form, "Tree"));
+                    start.NullableValue = 301;
+                    Assert.Equal(new[] { "Unsaved edit.  Save?" }, Answering(() => Select(form, Find(form, "Porch")), answer: DialogResult.Cancel));
+                    Assert.Equal("Tree", form.GetSelectedNode().Name);
+                    Assert.Equal(new[] { "Unsaved edit.  Save?" }, Answering(() => Select(form, Find(form, "Porch")), answer: DialogResult.Yes));
+                    Assert.Equal("Tree  (301-700)", Find(form, "Tree").Text);
+                    Assert.Equal(2, DBFunctions.SavedStringInfos.Count);
+                }
+                finally
+                {
+                    Close(form);
+                }
+            }
+        }
+
+        [Fact]
+        public void SavedStringsAreLoggedIntoAgainAtStartAndTurnFromGreyToFoundWithTheirMappingAndRemoveDeletesThem()
+        {
+            using (StandIn.Devices("127.0.0.26,name=Porch,leds=100"))
+            {
+                string folder = TestSettings.NewSettingsFolder();
+                TestSettings.Write(folder, "SavedStringInfoList.json", new List<SavedStringInfo>
+                {
+                    new SavedStringInfo { ID = 1, StringName = "Porch", MacAddress = "98:cd:ac:00:00:1a", IPAddress = "127.0.0.26", StartChannel = 1 }
+                });
+                var form = Start(folder);
+                try
+                {
+                    Assert.Equal(System.Drawing.Color.Gray, Find(form, "Porch").ForeColor);
+                    Until(form, () => Find(form, "Porch").IsFound);
+                    Assert.NotEqual(System.Drawing.Color.Gray, Find(form, "Porch").ForeColor);
+                    Assert.Equal("Porch  (1-300)", Find(form, "Porch").Text);
+                    Select(form, Find(form, "Porch"));
+                    Assert.Equal(1m, Field<RadSpinEditor>(form, "numStartChannel").NullableValue);
+
+                    Assert.Single(Answering(() => Field<RadButton>(form, "btnRemove").PerformClick(), answer: DialogResult.Yes));
+                    Assert.Empty(Nodes(form));
+                    DBFunctions.Initialize();
+                    Assert.Empty(DBFunctions.SavedStringInfos);
+                }
+                finally
+                {
+                    Close(form);
+                }
+            }
+        }
+
+        [Fact]
+        public void AVirtualGridIsAddedMappedAndRemovedAndItsCategoryRefusesRemoval()
+        {
+            var form = Start();
+            try
+            {
+                Answering(() => Field<RadButton>(form, "btnAddDevice").PerformClick(), add =>
+                {
+                    Field<RadTextBox>(add, "txtGridName").Text = "Matrix";
+                    Field<RadSpinEditor>(add, "numWidth").Value = 8;
+                    Field<RadSpinEditor>(add, "numHeight").Value = 4;
+                    Field<RadButton>(add, "btnAddVirtual").PerformClick();
+                });
+                var grid = Find(form, "Matrix");
+                Assert.Equal("Virtual", grid.Parent.Name);
+                Assert.Equal(8, DBFunctions.GetSavedGridInfo("Matrix").Width);
+
+                Select(form, grid);
+                Field<RadSpinEditor>(form, "numStartChannel").NullableValue = 601;
+                Field<RadSpinEditor>(form, "numAspectRatioXY").Value = 10;
+                Field<RadSpinEditor>(form, "numAspectRatioXZ").Value = 5;
+                Answering(() => Field<RadButton>(form, "btnSaveChannel").PerformClick());
+                DBFunctions.Initialize();
+                var saved = DBFunctions.GetSavedGridInfo("Matrix");
+                Assert.Equal(new[] { 601, 10, 5, 750 }, new[] { saved.StartChannel, saved.Width, saved.Height, saved.GetEndChannel() });
+
+                Action remove = () => Field<RadButton>(form, "btnRemove").PerformClick();
+                Select(form, (Node)grid.Parent);
+                Assert.Equal(new[] { "You cannot directly delete groups or categories." }, Answering(remove));
+
+                Select(form, Find(form, "Matrix"));
+                Assert.Single(Answering(remove, answer: DialogResult.Yes));
+                Assert.Null(Find(form, "Matrix"));
+                Assert.Null(Find(form, "Virtual"));
+                DBFunctions.Initialize();
+                Assert.Empty(DBFunctions.SavedGridInfos);
+            }
+            finally
+            {
+                Close(form);
+            }
+        }
+
+        [Fact]
+        public void EndChannelsAndUniverseChannelArithmetic()
+        {
+            TestSettings.NewSettingsFolder();
+            DBFunctions.Initialize();
+            AllStrings.stringInfo.Clear();
+            AllStrings.stringInfo[1] = new StringInfo { Gestalt = new Gestalt { DeviceName = "Porch", NumberOfLeds = 100, BytesPerLed = 3 } };
+            AllStrings.stringInfo[2] = new StringInfo { Gestalt = new Gestalt { DeviceName = "Tree", NumberOfLeds = 100, BytesPerLed = 4 } };
+            Assert.Equal(300, new SavedStringInfo { StringName = "Porch", StartChannel = 1 }.GetEndChannel());
+            Assert.Equal(700, new SavedStringInfo { StringName = "Tree", StartChannel = 301 }.GetEndChannel());
+            Assert.Equal(0, new SavedStringInfo { StringName = "Unknown", StartChannel = 1 }.GetEndChannel());
+            Assert.Equal(840, new SavedGridInfo { StartChannel = 601, Width = 10, Height = 8 }.GetEndChannel());
+
+            // 510 channels a universe, universes from 1: channel 510 is 1:510, 511 is 2:1
+            foreach (var (channel, universe, inUniverse) in new[] { (1, 1, 1), (510, 1, 510), (511, 2, 1), (1020, 2, 510), (1300, 3, 280) })
+            {
+                var uc = Program.GetUniverseNumFromChannelNum(channel);
+                Assert.Equal((universe, inUniverse), (uc.Universe.Value, uc.Channel.Value));
+                Assert.Equal(channel, Program.GetChannelNumFromUniverseAndChannel(universe, inUniverse));
+            }
+            DBFunctions.SettingValues.StartingUniverse = 0;
+            Assert.Equal(1, Program.GetUniverseNumFromChannelNum(511).Universe);
+            Assert.Equal(511, Program.GetChannelNumFromUniverseAndChannel(1, 1));
+            Assert.Null(Program.GetChannelNumFromUniverseAndChannel(1, 511));
+            Assert.Null(Program.GetChannelNumFromUniverseAndChannel(null, 1));
+        }
+
+        [Fact]
+        public void SavedRecordsAreMatchedByMacAddressAndByNameOnlyWhereAMacAddressIsMissing()
+        {
+            TestSettings.NewSettingsFolder();
+            DBFunctions.Initialize();
+            DBFunctions.AddOrUpdate(new SavedStringInfo { StringName = "Porch", MacAddress = "98:cd:ac:00:00:01", StartChannel = 1 });
+            DBFunctions.AddOrUpdate(new SavedStringInfo { StringName = "Tree", StartChannel = 301 });
+
+            Assert.Equal(1, DBFunctions.GetSavedStringInfoByGestalt(new Gestalt { DeviceName = "Renamed", MacAddress = "98:cd:ac:00:00:01" }).StartChannel);
+            Assert.Null(DBFunctions.GetSavedStringInfoByGestalt(new Gestalt { DeviceName = "Porch", MacAddress = "98:cd:ac:00:00:99" }));
+            Assert.Equal(1, DBFunctions.GetSavedStringInfoByGestalt(new Gestalt { DeviceName = "Porch" }).StartChannel);
+            Assert.Equal(301, DBFunctions.GetSavedStringInfoByGestalt(new Gestalt { DeviceName = "Tree", MacAddress = "98:cd:ac:00:00:02" }).StartChannel);
+            Assert.Null(DBFunctions.GetSavedStringInfoByMacAddress(null));
+
+            // saving again by MAC address replaces the record and keeps its ID; a record without one is replaced by name
+            DBFunctions.AddOrUpdate(new SavedStringInfo { StringName = "Porch 2", MacAddress = "98:cd:ac:00:00:01", StartChannel = 5 });
+            DBFunctions.AddOrUpdate(new SavedStringInfo { StringName = "Tree", MacAddress = "98:cd:ac:00:00:02", StartChannel = 401 });
+            DBFunctions.Initialize();
+            Assert.Equal(new[] { "1 Porch 2 5", "2 Tree 401" }, DBFunctions.SavedStringInfos.Select(x => x.ID + " " + x.StringName + " " + x.StartChannel));
+        }
+
+        [Fact]
+        public void LoginFailsWithoutADeviceAndWhenTheDeviceRefusesIt()
+        {
+            TestSettings.NewSettingsFolder();
+            DBFunctions.Initialize();
+            Assert.Null(Connection.Login("127.0.0.29").Result);
+
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.29:80/");
+            listener.Start();
+            try
+            {
+                var answering = System.Threading.Tasks.Task.Run(() =>
+                {
+                    for (int i = 0; i < 2; i++)
+                    {
+                        var context = listener.GetContext();
+                        context.Response.StatusCode = context.Request.Url.AbsolutePath == "/xled/v1/login" ? 401 : 404;
+                        context.Response.Close();
+                    }
+                });
+                var refused = Connection.Login("127.0.0.29").Result;
+                Assert.True(answering.Wait(5000));
+                Assert.Null(refused.OAuth);
+                Assert.Null(refused.Gestalt);
+                Assert.Contains("Login (to 127.0.0.29): Oauth result", DBFunctions.GetInitializationLog());
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+    }
+}
