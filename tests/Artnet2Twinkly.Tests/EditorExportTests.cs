@@ -19,7 +19,7 @@ namespace Artnet2Twinkly.Tests
         static EditorExportTests()
         {
             // the README's start command puts stubs/browser (explorer.exe, which shows the folder an export went to) on PATH
-            string browser = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/browser"));
+            string browser = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(StandIn).Assembly.Location), "../../../../../stubs/browser"));
             Environment.SetEnvironmentVariable("PATH", browser + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         }
 

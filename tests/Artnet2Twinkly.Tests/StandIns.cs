@@ -14,7 +14,7 @@ namespace Artnet2Twinkly.Tests
 
         private StandIn(string script, string arguments, string host, int port)
         {
-            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+            string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(StandIn).Assembly.Location), "../../../../.."));
             _process = Process.Start(new ProcessStartInfo("python3", "-u " + Path.Combine(root, "stubs", script) + " " + arguments)
             {
                 UseShellExecute = false,
