@@ -306,6 +306,7 @@ namespace Artnet2Twinkly
         private void ConfigureControls(bool isAGrid, bool isAGroup)
         {
             sbRotation.Value = 0;
+            _degree = 0;
             pbLayoutPreview.BackgroundImage = null;
             if (isAGrid)
             {

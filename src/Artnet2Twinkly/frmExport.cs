@@ -443,9 +443,9 @@ namespace Artnet2Twinkly
                                 {
                                     var dmxChannelsUsed = (int)(_singleStringInfo.Gestalt.BytesPerLed * _chunkedLedString.Length);
 
-                                    var start_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel) ) / universeSize + 1;
-                                    var start_ch_within_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel)) % universeSize;
-                                    var end_ch_within_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel) + dmxChannelsUsed - 1) % universeSize;
+                                    var start_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel) - 1) / universeSize + 1;
+                                    var start_ch_within_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel) - 1) % universeSize + 1;
+                                    var end_ch_within_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel) + dmxChannelsUsed - 2) % universeSize + 1;
                                     lpepropSlotsPerPixelString =$"Regular,{start_universe_num},{start_ch_within_universe_num},{end_ch_within_universe_num},{dmxChannelsUsed - end_ch_within_universe_num},";
                                 }
                                 sb.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>"+Environment.NewLine);
@@ -472,7 +472,7 @@ namespace Artnet2Twinkly
                                         }
                                         else if(wled)
                                         {
-                                            sb.Append(string.Join(",", Enumerable.Repeat("-1", (int)realX)) + Environment.NewLine);
+                                            sb.Append(string.Join(",", Enumerable.Repeat("-1", (int)realX)) + "," + Environment.NewLine);
                                         }
                                         else if(lor)
                                         {
@@ -504,7 +504,7 @@ namespace Artnet2Twinkly
                                                     }
                                                     else
                                                     {
-                                                        sb.Append(key.Index);
+                                                        sb.Append(wled ? key.Index - 1 : key.Index);
                                                     }
                                                 }
                                                 else
@@ -531,7 +531,7 @@ namespace Artnet2Twinkly
                                                     }
                                                     else
                                                     {
-                                                        sb.Append(key.Index).ToString();
+                                                        sb.Append(wled ? key.Index - 1 : key.Index).ToString();
                                                     }
                                                 }
                                             }
@@ -547,7 +547,7 @@ namespace Artnet2Twinkly
                                             sb.Append("," + string.Join(",", Enumerable.Repeat(magicq | lor ? "0" : "-1", (int)realX - idx - 1)));
                                         }
                                         if (xlights | lor) { sb.Append(";" + Environment.NewLine); }
-                                        else if (magicq | wled) { sb.Append(Environment.NewLine); };
+                                        else if (magicq | wled) { sb.Append((wled ? "," : "") + Environment.NewLine); };
                                     }
                                 }
 
@@ -587,8 +587,9 @@ namespace Artnet2Twinkly
                             else if (wled)
                             {
                                 // close out json file
+                                sb.Remove(sb.Length - Environment.NewLine.Length - 1, 1); // the last row takes no comma
                                 sb.Append("],"+ Environment.NewLine);
-                                sb.Append("\"width\":" + realX.ToString() + Environment.NewLine); 
+                                sb.Append("\"width\":" + realX.ToString() + "," + Environment.NewLine); 
                                 sb.Append("\"height\":" + realY.ToString() + Environment.NewLine);
                                 sb.Append("}" + Environment.NewLine);
                             }

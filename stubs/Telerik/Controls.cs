@@ -342,7 +342,11 @@ namespace Telerik.WinControls.UI
 
         protected override void UpdateEditText()
         {
-            if (_isNull)
+            if (_isNull && UserEdit && !string.IsNullOrWhiteSpace(Text))
+            {
+                ValidateEditText(); // leaving the field keeps what was typed
+            }
+            else if (_isNull)
             {
                 Text = "";
                 UserEdit = false;

@@ -125,6 +125,14 @@ def is_number(value):
     return isinstance(value, (int, float)) and not isinstance(value, bool)
 
 
+LOG_LOCK = threading.Lock()
+
+
+def log(line):
+    with LOG_LOCK:  # threads print at once: each line is written whole
+        print(line, flush=True)
+
+
 class Handler(BaseHTTPRequestHandler):
     protocol_version = "HTTP/1.1"
     server_version = "TwinklyStandIn"
@@ -139,7 +147,7 @@ class Handler(BaseHTTPRequestHandler):
         self.send_header("Content-Length", str(len(data)))
         self.end_headers()
         self.wfile.write(data)
-        print("%s %s %s %d" % (self.server.device.ip, self.command, self.path, status), flush=True)
+        log("%s %s %s %d" % (self.server.device.ip, self.command, self.path, status))
 
     def body(self, raw):
         try:
@@ -336,7 +344,7 @@ def realtime_listener(device):
         version = packet[0] if packet else 0
         header = {1: 10, 2: 10, 3: 12}.get(version)
         if header is None or len(packet) < header:
-            print("%s rt bad packet bytes=%d from %s:%d" % (device.ip, len(packet), source[0], source[1]), flush=True)
+            log("%s rt bad packet bytes=%d from %s:%d" % (device.ip, len(packet), source[0], source[1]))
             continue
         data = packet[header:]
         extra = {1: "leds=%d" % packet[9], 2: "", 3: "frag=%d" % packet[11]}[version]
@@ -354,7 +362,7 @@ def realtime_listener(device):
             line += " first=" + " ".join(pixels) + (" ..." if len(data) > 4 * size else "")
             if mode != "rt":
                 line += " (ignored: mode %s)" % mode
-        print(line + " from %s:%d" % source, flush=True)
+        log(line + " from %s:%d" % source)
 
 
 def discovery_reply(device):
@@ -368,7 +376,7 @@ def discovery_listener(sock, devices, senders):
             continue
         for device in devices:
             senders[device.ip].sendto(discovery_reply(device), source)
-            print("%s discovery reply to %s:%d" % (device.ip, source[0], source[1]), flush=True)
+            log("%s discovery reply to %s:%d" % (device.ip, source[0], source[1]))
 
 
 def udp_socket(address):
@@ -411,8 +419,8 @@ def main():
         threading.Thread(target=realtime_listener, args=(device,), daemon=True).start()
         senders[device.ip] = udp_socket((device.ip, 5555))
         threading.Thread(target=discovery_listener, args=(senders[device.ip], [device], senders), daemon=True).start()
-        print("%s %s mac=%s leds=%d profile=%s layout=%s" % (device.ip, device.name, device.mac, device.leds, device.profile,
-                                                             device.layout["source"]), flush=True)
+        log("%s %s mac=%s leds=%d profile=%s layout=%s" % (device.ip, device.name, device.mac, device.leds, device.profile,
+                                                           device.layout["source"]))
     threading.Thread(target=discovery_listener, args=(udp_socket(("0.0.0.0", 5555)), devices, senders), daemon=True).start()
     try:
         threading.Event().wait()

@@ -210,6 +210,7 @@ namespace Artnet2Twinkly.Tests
         private static string ExportFile(string name, string type, string extension)
         {
             string file = Path.Combine(DBFunctions.GetPath(), name + extension);
+            File.Delete(file); // no overwrite question
             Export(name, type, null, false, file).Close();
             return File.ReadAllText(file).Replace("\r\n", "\n");
         }
@@ -219,7 +220,7 @@ namespace Artnet2Twinkly.Tests
         {
             using (StandIn.Devices("127.0.0.53,name=Bar,leds=5,layout=linear"))
             {
-                LogIn("127.0.0.53", "Bar");
+                StringInfo si = LogIn("127.0.0.53", "Bar");
                 DBFunctions.SubmodelValues.Add(new SubmodelValues { ModelName = "Bar", SubmodelName = "Left", Selection = "1-2" });
                 // x = -1, -0.5, 0, 0.5, 1 at one height: one row of 5 cells, LEDs numbered from 1.
                 string xlights = ExportFile("Bar", EXPORT_TYPE.XLIGHTS, ".xmodel");
@@ -227,10 +228,19 @@ namespace Artnet2Twinkly.Tests
                 Assert.Contains("CustomModel=\"1,2,3,4,5;\n\" SourceVersion=\"2021.40\" >", xlights);
                 Assert.Contains("<subModel name=\"Left\" layout=\"\" type=\"ranges\" bufferstyle=\"Default\" line0 = \"1-2\">", xlights);
                 Assert.Equal("1,2,3,4,5\n", ExportFile("Bar", EXPORT_TYPE.MAGICQ, ".csv"));
-                Assert.Equal("{\n\"map\": [\n1,2,3,4,5\n],\n\"width\":5\n\"height\":1\n}\n", ExportFile("Bar", EXPORT_TYPE.WLED, ".json"));
                 string lor = ExportFile("Bar", EXPORT_TYPE.LIGHTORAMA, ".lpeprop");
                 Assert.Contains("ChannelGrid=\"Regular,1,1,15,0,\"", lor); // saved start channel 1, 5 RGB LEDs
                 Assert.Contains("CustomWidth=\"5\" CustomHeight=\"1\" CellSize=\"0\" CustomGrid=\"1,2,3,4,5;\n\"", lor);
+                //X // channels 496-510 end on the universe's last
+                Assert.Contains("ChannelGrid=\"Regular,1,496,510,", ExportFile("Bar", EXPORT_TYPE.LIGHTORAMA, ".lpeprop"));
+
+                // WLED: rows at two heights with empty cells between; a JSON ledmap numbering LEDs from 0, -1 where there is none
+                si.Layout.Coordinates = new[] { 0.5f, 0, 0.5f, 0, 0.5f }.Select((y, i) => new Coordinate { X = i / 2f - 1, Y = y }).ToArray();
+                var wled = Newtonsoft.Json.Linq.JObject.Parse(ExportFile("Bar", EXPORT_TYPE.WLED, ".json"));
+                var map = wled["map"].Select(v => (int)v).ToArray();
+                Assert.Equal(Enumerable.Range(0, 5), map.Where(v => v != -1).OrderBy(v => v));
+                Assert.Equal(map.Length, (int)wled["width"] * (int)wled["height"]);
+                Assert.Contains(-1, map);
             }
         }
 
