@@ -231,7 +231,7 @@ namespace Artnet2Twinkly.Tests
                 string lor = ExportFile("Bar", EXPORT_TYPE.LIGHTORAMA, ".lpeprop");
                 Assert.Contains("ChannelGrid=\"Regular,1,1,15,0,\"", lor); // saved start channel 1, 5 RGB LEDs
                 Assert.Contains("CustomWidth=\"5\" CustomHeight=\"1\" CellSize=\"0\" CustomGrid=\"1,2,3,4,5;\n\"", lor);
-                //X // channels 496-510 end on the universe's last
+                DBFunctions.AddOrUpdate(new SavedStringInfo { StringName = "Bar", IPAddress = "127.0.0.53", MacAddress = si.Gestalt.MacAddress, StartChannel = 496 }); // 496-510: a universe's last channel
                 Assert.Contains("ChannelGrid=\"Regular,1,496,510,", ExportFile("Bar", EXPORT_TYPE.LIGHTORAMA, ".lpeprop"));
 
                 // WLED: rows at two heights with empty cells between; a JSON ledmap numbering LEDs from 0, -1 where there is none
