@@ -564,21 +564,13 @@ namespace Artnet2Twinkly
                             await AllStrings.StealSingleDevice(0, selectedName, _groupToAddTo);
                             _stealNextDevice = false;
                         }
-                        SavedStringInfo savedStringInfo = DBFunctions.GetSavedStringInfoByMacAddress(selectedMacAddress);
-                        UpdateStartChannelByChannel(savedStringInfo?.StartChannel);
-                        chkEnableStream.CheckState = (savedStringInfo?.StreamTo ?? true) ? CheckState.Checked : CheckState.Unchecked;
-                        chkEnableFrameLimiter.CheckState = (savedStringInfo?.DisableFrameLimiter ?? true) ? CheckState.Unchecked : CheckState.Checked;
-                        numFPS.NullableValue = savedStringInfo?.TargetFramerate;
-                        numAspectRatioXY.Value = savedStringInfo?.XYAspectRatio ?? 1;
-                        numAspectRatioXZ.Value = savedStringInfo?.XZAspectRatio ?? 1;
-                        bool is3d = AllStrings.stringInfo.FirstOrDefault(x => x.Value?.Gestalt?.DeviceName == selectedName).Value.Layout?.Source == "3d"; // logged out, the device's own layout says 3d (shows the rotation scrollbar)
                         if (AllStrings.stringInfo.FirstOrDefault(x => x.Value?.Gestalt?.DeviceName == selectedName).Value.Gestalt?.NumberOfLeds <= 1000)
                         {
-                            SetControlVisibility(true, true, false, false, is3d, false, true, true);
+                            SetControlVisibility(false, false, false, false, false, false, true, true);
                         }
                         else
                         {
-                            SetControlVisibility(true, true, false, false, is3d, false, false, true);
+                            SetControlVisibility(false, false, false, false, false, false, false, true);
                         }
                     }
                 }

@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
+using System.Net;
 using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Newtonsoft.Json;
 using Telerik.WinControls.UI;
 using Xunit;
 using Node = Artnet2Twinkly.frmInterface.MyTreeNode;
@@ -23,14 +28,14 @@ namespace Artnet2Twinkly.Tests
             {""name"": ""Garage"", ""installation"": ""Shed"", ""devices"": [
             {""name"": ""Garage"", ""mac"": ""02:00:00:00:00:72"", ""ip"": ""127.0.0.72"", ""ledCount"": 60}]}]";
 
-        private static StandIn Cloud(int port, string options = "")
+        // A new settings folder whose TwinklyWebApiUrl points at the cloud stand-in on the port, serving the products.
+        internal static StandIn Cloud(int port, string options = "", string products = Products)
         {
             string file = Path.Combine(TestSettings.NewSettingsFolder(), "products.json");
-            File.WriteAllText(file, Products);
+            File.WriteAllText(file, products);
             TestSettings.Write(DBFunctions.GetPath(), "SettingValues.json", new SettingValues
             {
                 SkipLicenseWarning = true,
-                DisableAutomaticLoginPrompt = true,
                 TwinklyWebApiUrl = "http://127.0.0.1:" + port + "/v2/"
             });
             DBFunctions.Initialize();
@@ -47,30 +52,68 @@ namespace Artnet2Twinkly.Tests
             Program.SetIsLoggedIn(false);
         }
 
-        // The browser's part: the sign-in page redirects to the program's listener with code=, as Program reads it.
-        private static string CodeFromRedirect()
+        // Starts the built program as the README does, in this settings folder with stubs/browser first on PATH. With no key on
+        // disk it opens the sign-in page in the browser stand-in, whose redirect with code= reaches the program's listener; the
+        // program saves the key and restarts. Once the restarted program's dashboard lists the names, the program's processes
+        // are ended and the key is loaded here as the next start loads it. Returns the dashboard.
+        internal static string SignIn(params string[] names)
         {
-            using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+            string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(StandIn).Assembly.Location), "../../../../.."));
+            var start = new ProcessStartInfo("mono", Path.Combine(root, "src/bin/Debug/net48/Artnet2Twinkly.exe")) { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["PATH"] = Path.Combine(root, "stubs/browser") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
+            start.EnvironmentVariables["TWINKLY_CLOUD_URL"] = DBFunctions.SettingValues.TwinklyWebApiUrl;
+            var output = new StringBuilder();
+            var program = Process.Start(start);
+            program.OutputDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };
+            program.BeginOutputReadLine();
+            string dashboard = "";
+            Func<string> said = () => { lock (output) { return output.ToString(); } };
+            try
             {
-                var reply = client.GetAsync(DBFunctions.SettingValues.TwinklyWebApiUrl + "auth/login?response_type=code&client_id=a2t&redirect_uri=http://localhost:80").Result;
-                return reply.Headers.Location.ToString().Split('=')[1];
+                Assert.True(TestSettings.PumpUntil(() => File.Exists(Path.Combine(DBFunctions.GetPath(), "TwinklyWebApiKey.json")), 30000), said());
+                Assert.True(TestSettings.PumpUntil(() =>
+                {
+                    var urls = Regex.Matches(said(), "Listening for connections on (\\S+)");
+                    try
+                    {
+                        dashboard = urls.Count < 2 ? "" : new WebClient().DownloadString(urls[urls.Count - 1].Groups[1].Value);
+                    }
+                    catch (WebException)
+                    {
+                    }
+                    return names.All(name => dashboard.Contains("<option value='" + name + "'>"));
+                }, 60000), said() + dashboard);
             }
-        }
-
-        // What a start does after the redirect's restart: the key from disk, then the owned products.
-        private static bool Restart()
-        {
-            var key = TwinklyWebApi.TwinklyWebApiKey;
+            finally
+            {
+                foreach (var process in ProgramIds().Select(Process.GetProcessById).Where(x => !x.HasExited))
+                {
+                    process.Kill();
+                    process.WaitForExit(5000);
+                }
+            }
             Forget();
-            bool loggedIn = TwinklyWebApi.LoadFromDisk(key) && TwinklyWebApi.OwnedProducts.PopulateFromWebApi();
-            Program.SetIsLoggedIn(loggedIn);
-            return loggedIn;
+            DBFunctions.Initialize();
+            Assert.True(TwinklyWebApi.LoadFromDisk(TwinklyWebApi.TwinklyWebApiKey) && TwinklyWebApi.OwnedProducts.PopulateFromWebApi());
+            Program.SetIsLoggedIn(true);
+            return dashboard;
         }
 
-        private static void LogIn()
+        // The program and the one its restart started: the processes of Artnet2Twinkly.exe whose environment holds this settings folder.
+        private static int[] ProgramIds()
         {
-            Task.Run(() => TwinklyWebApi.SetCode(CodeFromRedirect())).Wait();
-            Assert.True(Restart());
+            string folder = "XDG_DATA_HOME=" + Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            return Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(id => id.All(char.IsDigit)).Where(id =>
+            {
+                try
+                {
+                    return File.ReadAllText("/proc/" + id + "/cmdline").Contains("Artnet2Twinkly.exe") && File.ReadAllText("/proc/" + id + "/environ").Split('\0').Contains(folder);
+                }
+                catch (Exception)
+                {
+                    return false; // it has ended, or is not ours to read
+                }
+            }).Select(int.Parse).ToArray();
         }
 
         private static T Field<T>(object o, string name)
@@ -78,8 +121,8 @@ namespace Artnet2Twinkly.Tests
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
-        // Runs act while a timer answers its message boxes with No (OK where there is no choice); returns their texts.
-        private static string Answering(Action act)
+        // Runs act while a timer answers its message boxes (OK where there is no choice); returns their texts.
+        private static string Answering(Action act, DialogResult answer = DialogResult.No)
         {
             string texts = "";
             using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
@@ -89,7 +132,7 @@ namespace Artnet2Twinkly.Tests
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToArray())
                     {
                         texts += Field<string>(f, "msgbox_text") + "\n";
-                        f.DialogResult = DialogResult.No;
+                        f.DialogResult = answer;
                     }
                 };
                 timer.Start();
@@ -127,44 +170,71 @@ namespace Artnet2Twinkly.Tests
             Forget();
         }
 
+        private const string Devices = "127.0.0.70,name=Porch_Z,mac=02:00:00:00:00:70,leds=100|127.0.0.71,name=Porch_A,mac=02:00:00:00:00:71,leds=50,profile=RGBW|127.0.0.72,name=Garage,mac=02:00:00:00:00:72,leds=60";
+
         [Fact]
-        public void LogInExchangesTheRedirectCodeForAKeyOnDiskThatTheNextStartUses()
+        public void TheProgramSignsInThroughTheBrowserSavesTheKeyAndRestartsLoggedIn()
         {
             using (Cloud(8790))
+            using (StandIn.Devices(Devices.Split('|')))
             {
-                Assert.False(Restart());
-                LogIn();
-                Assert.True(File.Exists(Path.Combine(DBFunctions.GetPath(), "TwinklyWebApiKey.json")));
+                Assert.False(TwinklyWebApi.LoadFromDisk(TwinklyWebApi.TwinklyWebApiKey));
+                SignIn("Porch", "Garage");
                 Assert.Equal(new[] { "Garage", "Porch" }, TwinklyObject.GetMainObject().objects.Select(x => x.name).OrderBy(x => x));
                 Forget();
             }
         }
 
+        // Job 3, signed in: a single device and a group are mapped from the settings panel and saved.
         [Fact]
-        public void LoggedInTheTreeShowsGroupsDevicesAreLoggedIntoAndGroupSavesAssignChannelsDeviceAfterDevice()
+        public void SignedInADeviceAndAGroupAreMappedAndSavedAndUnsavedEditsAreAskedAbout()
         {
             using (Cloud(8791))
-            using (StandIn.Devices("127.0.0.70,name=Porch_Z,mac=02:00:00:00:00:70,leds=100", "127.0.0.71,name=Porch_A,mac=02:00:00:00:00:71,leds=50,profile=RGBW", "127.0.0.72,name=Garage,mac=02:00:00:00:00:72,leds=60"))
+            using (StandIn.Devices(Devices.Split('|')))
             {
-                LogIn();
+                SignIn("Porch", "Garage");
                 var form = Show();
                 try
                 {
                     Assert.True(TestSettings.PumpUntil(() => Tree(form).Length == 2 && AllStrings.stringInfo.Count == 3));
                     var porch = Tree(form).Single(x => x.Name == "Porch");
+                    var garage = Tree(form).Single(x => x.Name == "Garage");
                     Assert.Equal(frmInterface.DeviceType.Group, porch.DeviceType);
                     Assert.Equal(new[] { "Porch_Z", "Porch_A" }, porch.Nodes.Select(x => x.Name));
-                    Assert.Equal(frmInterface.DeviceType.TwinklyString, Tree(form).Single(x => x.Name == "Garage").DeviceType);
-
-                    Answering(() => Field<RadTreeView>(form, "tvStrings").SelectedNode = porch);
-                    Action save = () => Assert.Equal("All devices in the group were updated successfully.\n", Answering(() =>
+                    Assert.Equal(frmInterface.DeviceType.TwinklyString, garage.DeviceType);
+                    var start = Field<RadSpinEditor>(form, "numStartChannel");
+                    Action<string> type = text => // typed key by key into the field, which is then left as a click on Save leaves it
                     {
-                        Field<RadSpinEditor>(form, "numStartChannel").NullableValue = 10;
-                        typeof(frmInterface).GetMethod("btnSaveChannel_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
-                    }));
-                    save();
+                        for (int i = 1; i <= text.Length; i++)
+                            ((TextBox)typeof(UpDownBase).GetField("txtView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(start)).Text = text.Substring(0, i);
+                        typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(start, new object[] { EventArgs.Empty });
+                    };
+                    Func<string> save = () => Answering(() => Field<RadButton>(form, "btnSaveChannel").PerformClick());
+                    Action<Node> select = node => Field<RadTreeView>(form, "tvStrings").SelectedNode = node;
+
+                    select(porch); // a group with no saved devices leaves the field empty
+                    select(garage);
+                    Assert.True(start.Visible);
+                    Assert.Equal("Start channel is required.\n", save());
+                    type("1");
+                    Assert.Equal("", save());
+                    Assert.Equal("180", Field<RadTextBox>(form, "txtEndChannel").Text);
+                    Assert.Equal("Garage  (1-180)", garage.Text);
+                    var saved = JsonConvert.DeserializeObject<List<SavedStringInfo>>(File.ReadAllText(Path.Combine(DBFunctions.GetPath(), "SavedStringInfoList.json"))).Single();
+                    Assert.Equal(new object[] { "Garage", 1, "127.0.0.72", "02:00:00:00:00:72" }, new object[] { saved.StringName, saved.StartChannel, saved.IPAddress, saved.MacAddress });
+
+                    type("400");
+                    Assert.Equal("Unsaved edit.  Save?\n", Answering(() => select(porch), DialogResult.Cancel));
+                    Assert.Equal("Garage", form.GetSelectedNode().Name);
+                    Assert.Equal("Unsaved edit.  Save?\n", Answering(() => select(porch), DialogResult.Yes));
+                    Assert.Equal("Garage  (400-579)", garage.Text);
+                    Assert.Equal("Porch", form.GetSelectedNode().Name);
+
+                    type("10");
+                    Assert.Equal("All devices in the group were updated successfully.\n", save());
                     Assert.Equal(10, DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:70").StartChannel);
-                    Assert.Equal(310, DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:71").StartChannel);
+                    Assert.Equal(310, DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:71").StartChannel); // after Porch_Z's 100 RGB LEDs
+                    Assert.Equal("509", Field<RadTextBox>(form, "txtEndChannel").Text); // and Porch_A's 50 RGBW LEDs
 
                     DBFunctions.SettingValues.SetGroupChannelsAlphabetically = true;
                     save();
@@ -179,17 +249,18 @@ namespace Artnet2Twinkly.Tests
         }
 
         [Fact]
-        public void ALayoutUploadReachesTheCloudAndTheNextStartReadsIt()
+        public void ALayoutUploadReachesTheCloudAndItsOwnedProductsReadItBack()
         {
             using (var cloud = Cloud(8792))
             {
-                LogIn();
+                SignIn("Porch"); // a single device is listed once it answers
                 var stringInfo = TwinklyObject.GetStringInfoForGroupedDeviceByMacAddress("02:00:00:00:00:71");
                 stringInfo.Gestalt.NumberOfLeds = 40;
                 Assert.True(Task.Run(() => TwinklyObject.UploadLayout(stringInfo, true)).Result);
                 Assert.True(TestSettings.PumpUntil(() => cloud.Output.Contains("\"Porch\" ledCount=140 devices=Porch_Z:100,Porch_A:40")), cloud.Output);
 
-                Assert.True(Restart());
+                TwinklyObject.MainObject = new TwinklyObject();
+                Assert.True(TwinklyWebApi.OwnedProducts.PopulateFromWebApi());
                 Assert.Equal(140, TwinklyObject.GetMatchingRootObjectByName("Porch").ledCount);
                 Forget();
             }
@@ -200,13 +271,13 @@ namespace Artnet2Twinkly.Tests
         {
             using (Cloud(8793))
             {
-                LogIn();
+                SignIn("Porch");
                 Assert.Equal("Log out from Twinkly servers", LogInButtonText());
                 string token = TwinklyWebApi.TwinklyWebApiKey.AccessToken;
 
                 Assert.True(TwinklyWebApi.TwinklyWebApiKey.DeAuthorize());
-                Assert.False(Restart());
-                Assert.Equal("Log into Twinkly servers", LogInButtonText());
+                Forget();
+                Assert.False(TwinklyWebApi.LoadFromDisk(TwinklyWebApi.TwinklyWebApiKey));
                 TwinklyWebApi.TwinklyWebApiKey.AccessToken = token;
                 Assert.False(TwinklyWebApi.OwnedProducts.PopulateFromWebApi());
                 Forget();
@@ -216,18 +287,18 @@ namespace Artnet2Twinkly.Tests
         [Fact]
         public void ARefusedCodeSavesNoKeyAndAStaleKeyIsRenewedUnlessItsRefreshTokenIsRefused()
         {
-            using (Cloud(8794, "--token-lifetime 2"))
+            using (Cloud(8794, "--token-lifetime 10"))
             {
                 Assert.ThrowsAny<Exception>(() => Task.Run(() => TwinklyWebApi.SetCode("wrong")).Wait());
                 Assert.False(File.Exists(Path.Combine(DBFunctions.GetPath(), "TwinklyWebApiKey.json")));
 
-                LogIn();
+                SignIn("Porch");
                 string key = File.ReadAllText(Path.Combine(DBFunctions.GetPath(), "TwinklyWebApiKey.json"));
-                Thread.Sleep(2500);
+                Thread.Sleep(10500);
                 Assert.False(TwinklyWebApi.OwnedProducts.PopulateFromWebApi());
                 Assert.True(TwinklyWebApi.TwinklyWebApiKey.ReAuthorize());
                 Assert.NotEqual(key, File.ReadAllText(Path.Combine(DBFunctions.GetPath(), "TwinklyWebApiKey.json")));
-                Assert.True(Restart());
+                Assert.True(TwinklyWebApi.OwnedProducts.PopulateFromWebApi());
 
                 TwinklyWebApi.TwinklyWebApiKey.RefreshToken = "refused";
                 Assert.False(TwinklyWebApi.TwinklyWebApiKey.ReAuthorize());
@@ -277,7 +348,7 @@ namespace Artnet2Twinkly.Tests
         {
             using (Cloud(8795))
             {
-                LogIn();
+                SignIn("Porch");
                 Assert.Equal(new[] { "1", "2" }, TwinklyObject.GetInstallations().Select(x => x.id.ToString()));
                 Assert.Equal(new[] { "127.0.0.70", "127.0.0.71", "127.0.0.72" }, TwinklyObject.GetFilteredIpAddresses().OrderBy(x => x));
                 DBFunctions.SettingValues.InstallationsFilter = new[] { "2" };

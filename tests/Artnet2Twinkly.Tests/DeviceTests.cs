@@ -12,8 +12,8 @@ using Node = Artnet2Twinkly.frmInterface.MyTreeNode;
 
 namespace Artnet2Twinkly.Tests
 {
-    // Jobs 2 and 3: adding devices (by IP, by automatic search, virtual grids), mapping and saving them, removing them,
-    // and logging into the saved ones again at start.
+    // Jobs 2 and 3: adding devices (by IP, by automatic search, virtual grids), mapping grids, removing them, and logging into
+    // the saved ones again at start (strings are mapped signed in: CloudTests).
     public class DeviceTests
     {
         private static T Field<T>(object o, string name)
@@ -215,46 +215,6 @@ namespace Artnet2Twinkly.Tests
         }
 
         [Fact]
-        public void AStringMappedAndSavedIsStoredWithItsEndChannelAndUnsavedEditsAreAskedAbout()
-        {
-            using (StandIn.Devices("127.0.0.24,name=Porch,leds=100", "127.0.0.25,name=Tree,leds=100,profile=RGBW"))
-            {
-                var form = Start();
-                try
-                {
-                    AddByIp(form, "127.0.0.24");
-                    AddByIp(form, "127.0.0.25");
-                    Until(form, () => Find(form, "Porch") != null && Find(form, "Tree") != null);
-                    var start = Field<RadSpinEditor>(form, "numStartChannel");
-                    Action save = () => Field<RadButton>(form, "btnSaveChannel").PerformClick();
-                    Select(form, Find(form, "Porch"));
-                    Assert.Equal(new[] { "Start channel is required." }, Answering(save));
-
-                    start.NullableValue = 1;
-                    Field<RadCheckBox>(form, "chkEnableFrameLimiter").Checked = true;
-                    Field<RadSpinEditor>(form, "numFPS").NullableValue = 25;
-                    Assert.Empty(Answering(save));
-                    Assert.Equal("300", Field<RadTextBox>(form, "txtEndChannel").Text);
-                    Assert.Equal("Porch  (1-300)", Find(form, "Porch").Text);
-                    var saved = Newtonsoft.Json.JsonConvert.DeserializeObject<List<SavedStringInfo>>(File.ReadAllText(Path.Combine(DBFunctions.GetPath(), "SavedStringInfoList.json"))).Single();
-                    Assert.Equal(new object[] { "Porch", 1, "127.0.0.24", "98:cd:ac:00:00:18", false, 25 }, new object[] { saved.StringName, saved.StartChannel, saved.IPAddress, saved.MacAddress, saved.DisableFrameLimiter, saved.TargetFramerate });
-
-                    Select(form, Find(form, "Tree"));
-                    start.NullableValue = 301;
-                    Assert.Equal(new[] { "Unsaved edit.  Save?" }, Answering(() => Select(form, Find(form, "Porch")), answer: DialogResult.Cancel));
-                    Assert.Equal("Tree", form.GetSelectedNode().Name);
-                    Assert.Equal(new[] { "Unsaved edit.  Save?" }, Answering(() => Select(form, Find(form, "Porch")), answer: DialogResult.Yes));
-                    Assert.Equal("Tree  (301-700)", Find(form, "Tree").Text);
-                    Assert.Equal(2, DBFunctions.SavedStringInfos.Count);
-                }
-                finally
-                {
-                    Close(form);
-                }
-            }
-        }
-
-        [Fact]
         public void SavedStringsAreLoggedIntoAgainAtStartAndTurnFromGreyToFoundWithTheirMappingAndRemoveDeletesThem()
         {
             using (StandIn.Devices("127.0.0.26,name=Porch,leds=100"))
@@ -272,7 +232,8 @@ namespace Artnet2Twinkly.Tests
                     Assert.NotEqual(System.Drawing.Color.Gray, Find(form, "Porch").ForeColor);
                     Assert.Equal("Porch  (1-300)", Find(form, "Porch").Text);
                     Select(form, Find(form, "Porch"));
-                    Assert.Equal(1m, Field<RadSpinEditor>(form, "numStartChannel").NullableValue);
+                    Assert.False(Field<RadSpinEditor>(form, "numStartChannel").Visible); // logged out, strings are not mapped here
+                    Assert.False(Field<RadButton>(form, "btnSaveChannel").Visible);
 
                     Assert.Single(Answering(() => Field<RadButton>(form, "btnRemove").PerformClick(), answer: DialogResult.Yes));
                     Assert.Empty(Nodes(form));

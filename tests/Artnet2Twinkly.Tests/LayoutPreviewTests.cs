@@ -41,6 +41,12 @@ namespace Artnet2Twinkly.Tests
             AllStrings.stringInfo.Clear();
             Program.SetIsLoggedIn(false);
             DBFunctions.Initialize();
+            return Show(ips.Length);
+        }
+
+        // Shows the main window; returns when the given number of strings are logged in.
+        private static frmInterface Show(int strings)
+        {
             Assert.True(Program.TryBindListenerOnFreePort(out Program.listener, out Program.url));
             var form = new frmInterface();
             Program.frmInterface = form;
@@ -54,7 +60,7 @@ namespace Artnet2Twinkly.Tests
             };
             _guard.Start();
             form.Show();
-            Assert.True(TestSettings.PumpUntil(() => AllStrings.stringInfo.Values.Count(x => x?.Gestalt != null) == ips.Length && AllNodes(form).Count(n => n.IsFound && n.DeviceType == frmInterface.DeviceType.TwinklyString) == ips.Length));
+            Assert.True(TestSettings.PumpUntil(() => AllStrings.stringInfo.Values.Count(x => x?.Gestalt != null) == strings && AllNodes(form).Count(n => n.IsFound && n.DeviceType == frmInterface.DeviceType.TwinklyString) == strings));
             return form;
         }
 
@@ -66,6 +72,7 @@ namespace Artnet2Twinkly.Tests
             Field<System.Timers.Timer>(form, "timer").Stop();
             form.Close();
             Program.listener.Stop();
+            Program.SetIsLoggedIn(false);
         }
 
         private static IEnumerable<frmInterface.MyTreeNode> AllNodes(frmInterface form)
@@ -85,14 +92,15 @@ namespace Artnet2Twinkly.Tests
             return Field<Bitmap>(form, "_frontBuffer");
         }
 
-        // Where RenderPreview puts LED j (aspect ratios 1, no rotation): the top-left corner of its 6x6 box, scaled.
+        // Where RenderPreview puts LED j (no rotation, the panel's XY aspect ratio): the top-left corner of its 6x6 box, scaled.
         private static Point LedBox(frmInterface form, StringInfo si, int j, out int size)
         {
             var pb = Field<PictureBox>(form, "pbLayoutPreview");
             decimal scale = Math.Min(pb.Width / 326m, pb.Height / 246m);
+            decimal aspect = Field<RadSpinEditor>(form, "numAspectRatioXY").Value;
             size = (int)(6 * scale);
             var m = si.Layout.GetMappedCoordinates()[j];
-            return new Point((int)(m.X * scale), (int)(m.Y * scale));
+            return new Point((int)(m.X * scale / Math.Max(aspect, 1)), (int)(m.Y * scale * Math.Min(aspect, 1)));
         }
 
         // Answers the modal windows that a handler opens, in order (each step takes a window it accepts and acts on it).
@@ -151,28 +159,25 @@ namespace Artnet2Twinkly.Tests
             return Click(f, button);
         };
 
+        // Signed in (the cloud stand-in's layouts): D40 a 2d diagonal, D41 a 3d spiral.
+        private static readonly string Products = "[" + string.Join(",", new[] { ("D40", 20, "2d"), ("D41", 30, "3d") }.Select(d =>
+            FormattableString.Invariant($@"{{""name"": ""{d.Item1}"", ""installation"": ""Home"", ""devices"": [{{""name"": ""{d.Item1}"", ""mac"": ""02:00:00:00:00:{d.Item1.Substring(1)}"",
+            ""ip"": ""127.0.0.{d.Item1.Substring(1)}"", ""ledCount"": {d.Item2}}}], ""layout"": {{""coords"": [{string.Join(",", Enumerable.Range(0, d.Item2).Select(i => d.Item3 == "2d"
+            ? FormattableString.Invariant($"[{-1 + 1.5 * i / d.Item2}, {1 - (double)i / d.Item2}, 0]") : FormattableString.Invariant($"[{Math.Cos(i)}, {(double)i / d.Item2}, {Math.Sin(i)}]")))}]}}}}"))) + "]";
+
         [Fact]
-        public void SelectingAStringDrawsItsLayoutAnd3dStringsRotateWithTheScrollbar()
+        public void SelectingAStringDrawsItsLayoutAnd3dStringsRotateWithTheScrollbarUntilTheNextSelection()
         {
-            using (StandIn.Devices("127.0.0.40,name=D40,leds=20,layout=2d", "127.0.0.41,name=D41,leds=30,layout=3d"))
+            using (CloudTests.Cloud(8796, products: Products))
+            using (StandIn.Devices("127.0.0.40,name=D40,mac=02:00:00:00:00:40,leds=20,layout=2d", "127.0.0.41,name=D41,mac=02:00:00:00:00:41,leds=30,layout=3d"))
             {
-                var form = Start("127.0.0.40", "127.0.0.41");
+                CloudTests.SignIn("D40", "D41");
+                var form = Show(2);
                 try
                 {
                     var scrollbar = Field<RadHScrollBar>(form, "sbRotation");
-                    Select(form, n => n.Name == "D40");
-                    var flat = NextPreview(form, Field<Bitmap>(form, "_frontBuffer"));
-                    var flatCopy = new Bitmap(flat);
-                    var si = Device("127.0.0.40");
-                    for (int j = 0; j < 20; j++)
-                    {
-                        var box = LedBox(form, si, j, out int size);
-                        Assert.NotEqual(Color.Black.ToArgb(), flatCopy.GetPixel(box.X + size / 2, box.Y).ToArgb()); // top of the LED's circle
-                    }
-                    Assert.False(scrollbar.Visible);
-
                     Select(form, n => n.Name == "D41");
-                    var front = NextPreview(form, flat);
+                    var front = NextPreview(form, Field<Bitmap>(form, "_frontBuffer"));
                     var frontCopy = new Bitmap(front);
                     Assert.True(scrollbar.Visible);
                     typeof(ScrollBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scrollbar, new object[] { new ScrollEventArgs(ScrollEventType.ThumbPosition, 180) });
@@ -182,6 +187,17 @@ namespace Artnet2Twinkly.Tests
                         for (int y = 0; y < back.Height && !differs; y += 2)
                             differs = back.GetPixel(x, y) != frontCopy.GetPixel(x, y);
                     Assert.True(differs);
+
+                    using (new Answers(f => f.GetType().Name == "MessageBoxForm" && Click(f, "No"))) // "Unsaved edit.  Save?": D41's field holds 1
+                        Select(form, n => n.Name == "D40");
+                    var flat = new Bitmap(NextPreview(form, back));
+                    var si = TwinklyObject.GetStringInfoForGroupedDeviceByMacAddress("02:00:00:00:00:40", "D40");
+                    for (int j = 0; j < 20; j++)
+                    {
+                        var box = LedBox(form, si, j, out int size);
+                        Assert.NotEqual(Color.Black.ToArgb(), flat.GetPixel(box.X + size / 2, box.Y).ToArgb()); // top of the LED's circle, unrotated
+                    }
+                    Assert.False(scrollbar.Visible);
                 }
                 finally { Stop(form); }
             }
@@ -202,10 +218,10 @@ namespace Artnet2Twinkly.Tests
                     var bytes = AllStrings.GetAllUniverseBytes();
                     for (int i = 0; i < 60; i += 3) bytes[i] = 255; // the string's 20 LEDs red
                     var box = LedBox(form, Device("127.0.0.42"), 5, out int size);
-                    Assert.True(TestSettings.PumpUntil(() =>
+                    Assert.True(TestSettings.PumpUntil(() => // within its box (logged out, the panel's aspect ratio lays the LEDs on one line)
                     {
-                        var c = Field<Bitmap>(form, "_frontBuffer").GetPixel(box.X + size / 2, box.Y + size / 2);
-                        return c.R > 60 && c.G < 30 && c.B < 30;
+                        var preview = Field<Bitmap>(form, "_frontBuffer");
+                        return Enumerable.Range(0, size * size).Select(i => preview.GetPixel(box.X + i % size, box.Y + i / size)).Any(c => c.R > 60 && c.G < 30 && c.B < 30);
                     }));
 
                     Select(form, n => n.Name == "Matrix");

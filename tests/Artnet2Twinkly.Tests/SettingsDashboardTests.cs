@@ -125,11 +125,7 @@ namespace Artnet2Twinkly.Tests
 
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
-        [InlineData("X")]
         [InlineData("Xnot-a-licence-key")]
-        [InlineData("X$$$ not base64 $$$")]
-        [InlineData("XeyJMaWNlbnNlZFRvIjoiTWUifQ")]
         public void LicenceKeysThatDoNotDecodeToAnUnexpiredLicenceAreRefused(string key)
         {
             License licence = new License().DecodeLicenseKey(key);

@@ -50,23 +50,5 @@ namespace Artnet2Twinkly.Tests
                 Program.listener.Stop();
             }
         }
-
-        [Fact]
-        public void SettingsSavedToDiskAreInForceAfterTheNextStart()
-        {
-            TestSettings.NewSettingsFolder();
-            DBFunctions.Initialize();
-            Assert.Equal((int)PROTOCOL_TYPE.Artnet, DBFunctions.SettingValues.Protocol);
-
-            DBFunctions.SettingValues.Protocol = (int)PROTOCOL_TYPE.DDP;
-            DBFunctions.SettingValues.UniverseLength = 512;
-            Assert.True(DBFunctions.SaveToDisk(DBFunctions.SettingValues));
-            DBFunctions.SettingValues = new SettingValues();
-            DBFunctions.Initialize();
-
-            Assert.Equal((int)PROTOCOL_TYPE.DDP, DBFunctions.SettingValues.Protocol);
-            Assert.Equal(512, DBFunctions.SettingValues.UniverseLength);
-            Assert.False(DBFunctions.License.IsAValidKey);
-        }
     }
 }

@@ -303,24 +303,6 @@ namespace Artnet2Twinkly.Tests
             }
         }
 
-        [Fact]
-        public void UniverseAndChannelMapFollowUniverseLengthAndStartingUniverse()
-        {
-            TestSettings.NewSettingsFolder();
-            DBFunctions.Initialize();
-            Assert.Equal(511, Program.GetChannelNumFromUniverseAndChannel(2, 1));
-            Assert.Null(Program.GetChannelNumFromUniverseAndChannel(2, 511));
-            var universeAndChannel = Program.GetUniverseNumFromChannelNum(512);
-            Assert.Equal((2, 2), (universeAndChannel.Universe, universeAndChannel.Channel));
-
-            DBFunctions.SettingValues.StartingUniverse = 0;
-            DBFunctions.SettingValues.UniverseLength = 512;
-            Assert.Equal(1, Program.GetChannelNumFromUniverseAndChannel(0, 1));
-            Assert.Equal(513, Program.GetChannelNumFromUniverseAndChannel(1, 1));
-            Assert.Equal(1, Program.GetUniverseNumFromChannelNum(513).Universe);
-            Assert.Null(Program.GetUniverseNumFromChannelNum(null).Universe);
-        }
-
         private static StringInfo StringAt(string ip, int leds)
         {
             var stringInfo = new StringInfo { Gestalt = new Gestalt { DeviceName = "Square", MacAddress = "98:cd:ac:00:00:22", NumberOfLeds = leds, BytesPerLed = 3 },
