@@ -220,6 +220,11 @@ namespace Telerik.WinControls.UI
 
         public event StateChangedEventHandler ToggleStateChanged;
 
+        public RadCheckBox()
+        {
+            AutoCheck = false; // a click turns it as a Telerik check box turns (OnClick)
+        }
+
         public string ThemeName { get; set; }
 
         public bool TextWrap { get; set; }
@@ -242,6 +247,13 @@ namespace Telerik.WinControls.UI
         {
             get => base.Text;
             set => base.Text = Markup.ToPlain(value);
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            // Off, On, then Indeterminate when three-state (Mono's CheckBox turns Unchecked into Indeterminate)
+            CheckState = CheckState == CheckState.Unchecked ? CheckState.Checked : ThreeState && CheckState == CheckState.Checked ? CheckState.Indeterminate : CheckState.Unchecked;
+            base.OnClick(e);
         }
 
         protected override void OnCheckedChanged(EventArgs e)
@@ -354,6 +366,7 @@ namespace Telerik.WinControls.UI
             else
             {
                 base.UpdateEditText();
+                ChangingText = false; // Mono leaves this set when the text was already the value's, and then misses the next key typed
             }
         }
 

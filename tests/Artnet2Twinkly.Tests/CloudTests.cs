@@ -203,10 +203,9 @@ namespace Artnet2Twinkly.Tests
                     Assert.Equal(new[] { "Porch_Z", "Porch_A" }, porch.Nodes.Select(x => x.Name));
                     Assert.Equal(frmInterface.DeviceType.TwinklyString, garage.DeviceType);
                     var start = Field<RadSpinEditor>(form, "numStartChannel");
-                    Action<string> type = text => // typed key by key into the field, which is then left as a click on Save leaves it
+                    Action<string> type = text => // typed into the field, which is then left as a click on Save leaves it
                     {
-                        for (int i = 1; i <= text.Length; i++)
-                            ((TextBox)typeof(UpDownBase).GetField("txtView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(start)).Text = text.Substring(0, i);
+                        ((TextBox)typeof(UpDownBase).GetField("txtView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(start)).Text = text;
                         typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(start, new object[] { EventArgs.Empty });
                     };
                     Func<string> save = () => Answering(() => Field<RadButton>(form, "btnSaveChannel").PerformClick());
@@ -231,7 +230,11 @@ namespace Artnet2Twinkly.Tests
                     Assert.Equal("Porch", form.GetSelectedNode().Name);
 
                     type("10");
+                    var stream = Field<RadCheckBox>(form, "chkEnableStream");
+                    Assert.False(stream.Checked); // a group with no saved devices does not stream until it is ticked
+                    typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(stream, new object[] { EventArgs.Empty });
                     Assert.Equal("All devices in the group were updated successfully.\n", save());
+                    Assert.True(DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:70").StreamTo && DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:71").StreamTo);
                     Assert.Equal(10, DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:70").StartChannel);
                     Assert.Equal(310, DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:71").StartChannel); // after Porch_Z's 100 RGB LEDs
                     Assert.Equal("509", Field<RadTextBox>(form, "txtEndChannel").Text); // and Porch_A's 50 RGBW LEDs
