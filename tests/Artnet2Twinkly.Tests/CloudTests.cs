@@ -55,8 +55,8 @@ namespace Artnet2Twinkly.Tests
         // Starts the built program as the README does, in this settings folder with stubs/browser first on PATH. With no key on
         // disk it opens the sign-in page in the browser stand-in, whose redirect with code= reaches the program's listener; the
         // program saves the key and restarts. Once the restarted program's dashboard lists the names, the program's processes
-        // are ended and the key is loaded here as the next start loads it. Returns the dashboard.
-        internal static string SignIn(params string[] names)
+        // are ended and the key is loaded here as the next start loads it.
+        internal static void SignIn(params string[] names)
         {
             string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(StandIn).Assembly.Location), "../../../../.."));
             var start = new ProcessStartInfo("mono", Path.Combine(root, "src/bin/Debug/net48/Artnet2Twinkly.exe")) { UseShellExecute = false, RedirectStandardOutput = true };
@@ -96,7 +96,6 @@ namespace Artnet2Twinkly.Tests
             DBFunctions.Initialize();
             Assert.True(TwinklyWebApi.LoadFromDisk(TwinklyWebApi.TwinklyWebApiKey) && TwinklyWebApi.OwnedProducts.PopulateFromWebApi());
             Program.SetIsLoggedIn(true);
-            return dashboard;
         }
 
         // The program and the one its restart started: the processes of Artnet2Twinkly.exe whose environment holds this settings folder.
