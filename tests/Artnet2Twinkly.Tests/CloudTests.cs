@@ -169,13 +169,14 @@ namespace Artnet2Twinkly.Tests
             Forget();
         }
 
-        private const string Devices = "127.0.0.70,name=Porch_Z,mac=02:00:00:00:00:70,leds=100|127.0.0.71,name=Porch_A,mac=02:00:00:00:00:71,leds=50,profile=RGBW|127.0.0.72,name=Garage,mac=02:00:00:00:00:72,leds=60";
+        private static readonly string[] Devices = { "127.0.0.70,name=Porch_Z,mac=02:00:00:00:00:70,leds=100", "127.0.0.71,name=Porch_A,mac=02:00:00:00:00:71,leds=50,profile=RGBW",
+            "127.0.0.72,name=Garage,mac=02:00:00:00:00:72,leds=60" };
 
         [Fact]
         public void TheProgramSignsInThroughTheBrowserSavesTheKeyAndRestartsLoggedIn()
         {
             using (Cloud(8790))
-            using (StandIn.Devices(Devices.Split('|')))
+            using (StandIn.Devices(Devices))
             {
                 Assert.False(TwinklyWebApi.LoadFromDisk(TwinklyWebApi.TwinklyWebApiKey));
                 SignIn("Porch", "Garage");
@@ -189,7 +190,7 @@ namespace Artnet2Twinkly.Tests
         public void SignedInADeviceAndAGroupAreMappedAndSavedAndUnsavedEditsAreAskedAbout()
         {
             using (Cloud(8791))
-            using (StandIn.Devices(Devices.Split('|')))
+            using (StandIn.Devices(Devices))
             {
                 SignIn("Porch", "Garage");
                 var form = Show();

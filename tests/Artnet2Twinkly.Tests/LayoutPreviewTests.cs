@@ -159,11 +159,12 @@ namespace Artnet2Twinkly.Tests
             return Click(f, button);
         };
 
-        // Signed in (the cloud stand-in's layouts): D40 a 2d diagonal, D41 a 3d spiral.
-        private static readonly string Products = "[" + string.Join(",", new[] { ("D40", 20, "2d"), ("D41", 30, "3d") }.Select(d =>
-            FormattableString.Invariant($@"{{""name"": ""{d.Item1}"", ""installation"": ""Home"", ""devices"": [{{""name"": ""{d.Item1}"", ""mac"": ""02:00:00:00:00:{d.Item1.Substring(1)}"",
-            ""ip"": ""127.0.0.{d.Item1.Substring(1)}"", ""ledCount"": {d.Item2}}}], ""layout"": {{""coords"": [{string.Join(",", Enumerable.Range(0, d.Item2).Select(i => d.Item3 == "2d"
-            ? FormattableString.Invariant($"[{-1 + 1.5 * i / d.Item2}, {1 - (double)i / d.Item2}, 0]") : FormattableString.Invariant($"[{Math.Cos(i)}, {(double)i / d.Item2}, {Math.Sin(i)}]")))}]}}}}"))) + "]";
+        // Signed in, the preview draws the cloud's layouts: D40 a 2d diagonal, D41 a 3d spiral.
+        private static string Product(int n, int leds, Func<int, string> coordinates) => FormattableString.Invariant($@"{{""name"": ""D{n}"", ""devices"": [{{""name"": ""D{n}"",
+            ""mac"": ""02:00:00:00:00:{n}"", ""ip"": ""127.0.0.{n}"", ""ledCount"": {leds}}}], ""layout"": {{""coords"": [{string.Join(",", Enumerable.Range(0, leds).Select(coordinates))}]}}}}");
+
+        private static readonly string Products = "[" + Product(40, 20, i => FormattableString.Invariant($"[{-1 + 0.075 * i}, {1 - 0.05 * i}, 0]")) + ","
+            + Product(41, 30, i => FormattableString.Invariant($"[{Math.Cos(i)}, {i / 30.0}, {Math.Sin(i)}]")) + "]";
 
         [Fact]
         public void SelectingAStringDrawsItsLayoutAnd3dStringsRotateWithTheScrollbarUntilTheNextSelection()
