@@ -564,6 +564,9 @@ namespace Artnet2Twinkly
                             await AllStrings.StealSingleDevice(0, selectedName, _groupToAddTo);
                             _stealNextDevice = false;
                         }
+                        SavedStringInfo savedStringInfo = DBFunctions.GetSavedStringInfoByMacAddress(selectedMacAddress);
+                        numAspectRatioXY.Value = savedStringInfo?.XYAspectRatio ?? 1;
+                        numAspectRatioXZ.Value = savedStringInfo?.XZAspectRatio ?? 1;
                         if (AllStrings.stringInfo.FirstOrDefault(x => x.Value?.Gestalt?.DeviceName == selectedName).Value.Gestalt?.NumberOfLeds <= 1000)
                         {
                             SetControlVisibility(false, false, false, false, false, false, true, true);

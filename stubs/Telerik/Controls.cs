@@ -363,6 +363,10 @@ namespace Telerik.WinControls.UI
                 Text = "";
                 UserEdit = false;
             }
+            else if (UserEdit && EnableNullValueInput && string.IsNullOrWhiteSpace(Text))
+            {
+                ValidateEditText(); // a field cleared and left becomes null
+            }
             else
             {
                 base.UpdateEditText();

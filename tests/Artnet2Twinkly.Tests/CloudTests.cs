@@ -221,6 +221,9 @@ namespace Artnet2Twinkly.Tests
                     Assert.Equal("Garage  (1-180)", garage.Text);
                     var saved = JsonConvert.DeserializeObject<List<SavedStringInfo>>(File.ReadAllText(Path.Combine(DBFunctions.GetPath(), "SavedStringInfoList.json"))).Single();
                     Assert.Equal(new object[] { "Garage", 1, "127.0.0.72", "02:00:00:00:00:72" }, new object[] { saved.StringName, saved.StartChannel, saved.IPAddress, saved.MacAddress });
+                    type(""); // a field that held a value, cleared
+                    Assert.Equal("Start channel is required.\n", save());
+                    Assert.Equal(1, DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:72").StartChannel);
 
                     type("400");
                     Assert.Equal("Unsaved edit.  Save?\n", Answering(() => select(porch), DialogResult.Cancel));

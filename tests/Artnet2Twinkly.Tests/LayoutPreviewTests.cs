@@ -202,6 +202,22 @@ namespace Artnet2Twinkly.Tests
                 }
                 finally { Stop(form); }
             }
+            using (StandIn.Devices("127.0.0.48,name=D48,leds=20,layout=2d"))
+            {
+                var form = Start("127.0.0.48"); // logged out, the aspect ratios come from the saved record
+                try
+                {
+                    Select(form, n => n.Name == "D48");
+                    LedBox(form, Device("127.0.0.48"), 0, out int size);
+                    Assert.True(TestSettings.PumpUntil(() => // the LEDs' white outlines span many rows, not one line along the top
+                    {
+                        var preview = Field<Bitmap>(form, "_frontBuffer");
+                        var lit = preview == null ? new int[0] : Enumerable.Range(0, preview.Height).Where(y => Enumerable.Range(0, preview.Width).Any(x => preview.GetPixel(x, y).R > 128)).ToArray();
+                        return lit.Length > 0 && lit.Max() - lit.Min() > 2 * size;
+                    }));
+                }
+                finally { Stop(form); }
+            }
         }
 
         [Fact]
@@ -219,7 +235,7 @@ namespace Artnet2Twinkly.Tests
                     var bytes = AllStrings.GetAllUniverseBytes();
                     for (int i = 0; i < 60; i += 3) bytes[i] = 255; // the string's 20 LEDs red
                     var box = LedBox(form, Device("127.0.0.42"), 5, out int size);
-                    Assert.True(TestSettings.PumpUntil(() => // within its box (logged out, the panel's aspect ratio lays the LEDs on one line)
+                    Assert.True(TestSettings.PumpUntil(() => // within its box
                     {
                         var preview = Field<Bitmap>(form, "_frontBuffer");
                         return Enumerable.Range(0, size * size).Select(i => preview.GetPixel(box.X + i % size, box.Y + i / size)).Any(c => c.R > 60 && c.G < 30 && c.B < 30);
