@@ -36,7 +36,7 @@ namespace Artnet2Twinkly
 
         public static async Task ValidateAndRepairOauth(bool streaming, params StringInfo[] s)
         {
-            foreach (StringInfo singleStringInfo in (s ?? stringInfo.Values.ToArray()).Where(x => x?.OAuth != null && x.Gestalt != null))
+            foreach (StringInfo singleStringInfo in (s?.Length > 0 ? s : stringInfo.Values.ToArray()).Where(x => x?.OAuth != null && x.Gestalt != null))
             {
                 if (singleStringInfo.OAuth.ExpirationTimeUTC > DateTime.UtcNow && await Connection.ValidateOAuth(singleStringInfo))
                 {

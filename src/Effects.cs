@@ -69,11 +69,14 @@ namespace Artnet2Twinkly
 					if (stringInfo.DMX[9] >= 252 && stringInfo.DMX[9] <= 255)
 					{
 						if (stringInfo.DMX[9] != stringInfo.DMXLastFrame[9])
+						{
 							stringInfo.DMXLastFrame[9] = stringInfo.DMX[9];
-						var task = Task.Run(() =>{ return Connection.SetMode(stringInfo, "off"); });
+							var task = Task.Run(() =>{ return Connection.SetMode(stringInfo, "off"); });
+						}
 						success = true;
 						return success;
 					}
+					stringInfo.DMXLastFrame[9] = stringInfo.DMX[9];
 
 					if (stringInfo.DMX[0] != stringInfo.DMXLastFrame[0])
 					{
@@ -171,7 +174,6 @@ namespace Artnet2Twinkly
 						else if (now >= minRTFrameTime)
 						{
 							stringInfo.Frame.LastSentRTFrameTime =  now.AddMilliseconds(delayMS);
-							return true;
 						}
 					}
 				}
@@ -181,15 +183,16 @@ namespace Artnet2Twinkly
 				}
 
 
+				byte[] frameBytes = stringInfo.Frame.FrameBytes;
 				if (stringInfo.Layout?.TwinklySquareGridConversionIndex != null)
 				{
 					int totalBytes = stringInfo.Gestalt?.BytesPerLed ?? 3;
-					byte[] fixedPlacement = new byte[stringInfo.Frame.FrameBytes.Length];
+					byte[] fixedPlacement = new byte[frameBytes.Length];
 					for (int i = 0; i < stringInfo.Gestalt.NumberOfLeds; i++)
 					{
 						for (int j = 0; j < totalBytes; j++)
 						{
-							fixedPlacement[stringInfo.Layout.TwinklySquareGridConversionIndex[i] * 3 + j] = stringInfo.Frame.FrameBytes[i * 3 + j];
+							fixedPlacement[stringInfo.Layout.TwinklySquareGridConversionIndex[i] * totalBytes + j] = frameBytes[i * totalBytes + j];
 						}
 					}
 					stringInfo.Frame.FrameBytes = fixedPlacement;
@@ -210,6 +213,7 @@ namespace Artnet2Twinkly
 						catch { }
 					}
 				}
+				stringInfo.Frame.FrameBytes = frameBytes;
 
 			}
 			else

@@ -29,9 +29,10 @@ namespace Artnet2Twinkly
             _pollPacketReceived = false;
             _lastPollPacketLocation = "";
             _minUniverseReceived = _maxUniverseReceived = _minChannelReceived = _maxChannelReceived = null;
+            UdpClient client = null;
             try
             {
-                UdpClient client = new UdpClient();
+                client = new UdpClient();
                 client.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 client.Client.Bind(new IPEndPoint(localOnly ? IPAddress.Loopback : IPAddress.Any, Port));
                 _client = client;
@@ -39,6 +40,7 @@ namespace Artnet2Twinkly
             }
             catch (SocketException ex)
             {
+                client?.Close();
                 DBFunctions.AddErrorLogEntry("ArtNetReceiver.Start", ex.Message);
             }
         }

@@ -22,9 +22,10 @@ namespace Artnet2Twinkly
         {
             _lastPollPacketLocation = "";
             _minChannelReceived = _maxChannelReceived = null;
+            UdpClient client = null;
             try
             {
-                UdpClient client = new UdpClient();
+                client = new UdpClient();
                 client.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 client.Client.Bind(new IPEndPoint(IPAddress.Any, Port));
                 _client = client;
@@ -32,6 +33,7 @@ namespace Artnet2Twinkly
             }
             catch (SocketException ex)
             {
+                client?.Close();
                 DBFunctions.AddErrorLogEntry("DDPReceiver.init", ex.Message);
             }
         }

@@ -21,9 +21,10 @@ namespace Artnet2Twinkly
         public static void init()
         {
             _minUniverseReceived = _maxUniverseReceived = _minChannelReceived = _maxChannelReceived = null;
+            UdpClient client = null;
             try
             {
-                UdpClient client = new UdpClient();
+                client = new UdpClient();
                 client.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 client.Client.Bind(new IPEndPoint(IPAddress.Any, Port));
                 JoinUniverseGroups(client);
@@ -32,6 +33,7 @@ namespace Artnet2Twinkly
             }
             catch (SocketException ex)
             {
+                client?.Close();
                 DBFunctions.AddErrorLogEntry("E131Receiver.init", ex.Message);
             }
         }
@@ -126,8 +128,8 @@ namespace Artnet2Twinkly
                     return;
                 }
             }
-            bool isPreview = (data[112] & 0x40) != 0;
-            if (ReadInt32(data, 18) != 4 || ReadInt32(data, 40) != 2 || data[117] != 2 || data[125] != 0 || isPreview)
+            bool isPreview = (data[112] & 0x80) != 0, isTerminated = (data[112] & 0x40) != 0;
+            if (ReadInt32(data, 18) != 4 || ReadInt32(data, 40) != 2 || data[117] != 2 || data[125] != 0 || isPreview || isTerminated)
             {
                 return;
             }

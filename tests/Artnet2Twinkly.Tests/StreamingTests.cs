@@ -125,6 +125,12 @@ namespace Artnet2Twinkly.Tests
                     Assert.True(ModeCalls(devices, 4));
                     Assert.Equal("color", Mode(Porch));
                     Assert.Equal("color", Mode(Tree));
+
+                    // With no strings named, every string's stale token is renewed.
+                    Device(Porch).OAuth.ExpirationTimeUTC = DateTime.UtcNow.AddMinutes(-1);
+                    var repair = AllStrings.ValidateAndRepairOauth(false);
+                    Assert.True(TestSettings.PumpUntil(() => repair.IsCompleted));
+                    Assert.True(Device(Porch).OAuth.ExpirationTimeUTC > DateTime.UtcNow);
                 }
                 finally
                 {
@@ -288,6 +294,7 @@ namespace Artnet2Twinkly.Tests
             try
             {
                 Send(5568, E131(1, Filled(4, 0xEE), options: 0x40));
+                Send(5568, E131(1, Filled(4, 0xCC), options: 0x80));
                 Send(5568, E131(1, Filled(4, 0xDD), startCode: 0xDD));
                 Send(5568, E131(2, new byte[] { 1, 2, 3 }));
                 Send(5568, E131(3, new byte[] { 0x77 }));
@@ -303,9 +310,9 @@ namespace Artnet2Twinkly.Tests
             }
         }
 
-        private static StringInfo StringAt(string ip, int leds)
+        private static StringInfo StringAt(string ip, int leds, int bytesPerLed = 3)
         {
-            var stringInfo = new StringInfo { Gestalt = new Gestalt { DeviceName = "Square", MacAddress = "98:cd:ac:00:00:22", NumberOfLeds = leds, BytesPerLed = 3 },
+            var stringInfo = new StringInfo { Gestalt = new Gestalt { DeviceName = "Square", MacAddress = "98:cd:ac:00:00:22", NumberOfLeds = leds, BytesPerLed = bytesPerLed },
                 OAuth = new OAuth { IPAddress = ip, AuthenticationToken = Convert.ToBase64String(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }) } };
             stringInfo.Frame = new Frame(stringInfo);
             return stringInfo;
@@ -337,15 +344,23 @@ namespace Artnet2Twinkly.Tests
                 Program.SetEnableStreaming(true);
                 try
                 {
-                    Effects.SendRTFrame(square);
-                    Assert.Equal(new byte[] { 20, 20, 20, 40, 40, 40, 10, 10, 10, 30, 30, 30 }, device.Receive(ref from).Skip(12));
+                    // Twice, as the keep-alive resends an unchanged frame; an RGBW square's LEDs move four bytes each.
+                    for (int i = 0; i < 2; i++)
+                    {
+                        Effects.SendRTFrame(square);
+                        Assert.Equal(new byte[] { 20, 20, 20, 40, 40, 40, 10, 10, 10, 30, 30, 30 }, device.Receive(ref from).Skip(12));
+                    }
+                    StringInfo rgbw = StringAt("127.0.0.32", 2, 4);
+                    (rgbw.Layout, rgbw.Frame.FrameBytes) = (new Layout { TwinklySquareGridConversionIndex = new List<int> { 1, 0 } }, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+                    Effects.SendRTFrame(rgbw);
+                    Assert.Equal(new byte[] { 5, 6, 7, 8, 1, 2, 3, 4 }, device.Receive(ref from).Skip(12));
 
-                    // Limiter at 10 fps: 11 frames pass within a second, the 12th is dropped, the rest wait 100 ms each.
+                    // Limiter at 10 fps: 11 frames pass within a second, the rest wait 100 ms each.
                     (saved.DisableFrameLimiter, saved.TargetFramerate, square.Layout) = (false, 10, null);
                     var watch = Stopwatch.StartNew();
                     for (int i = 0; i < 15; i++) Effects.SendRTFrame(square);
                     Assert.True(watch.ElapsedMilliseconds >= 250, watch.ElapsedMilliseconds + " ms");
-                    Assert.Equal(14, received());
+                    Assert.Equal(15, received());
                 }
                 finally
                 {
