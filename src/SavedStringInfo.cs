@@ -46,7 +46,7 @@ namespace Artnet2Twinkly
 
 				if (end == 0)
 				{
-					StringInfo? stringInfo = AllStrings.stringInfo.Where(x => x.Value?.Gestalt?.DeviceName == StringName).Select(x => x.Value).FirstOrDefault();
+					StringInfo? stringInfo = AllStrings.stringInfo.Where(x => x.Value?.Gestalt != null && x.Value.Gestalt.DeviceName == StringName).Select(x => x.Value).FirstOrDefault();
 					if (stringInfo != null)
 					{
 						int totalLeds = stringInfo.Gestalt.NumberOfLeds * stringInfo.Gestalt.BytesPerLed.Value;

@@ -23,6 +23,7 @@ namespace Artnet2Twinkly
                 byte[] sendbuf = Encoding.ASCII.GetBytes("\x01" + "discover");
 
                 var name = string.Empty;
+                Task<UdpReceiveResult> pending = null;
 
                 foreach (string ip in Connection.GetAllLocalIPs())
                 {
@@ -35,7 +36,8 @@ namespace Artnet2Twinkly
                     {
                         try
                         {
-                            var udpresult = await client.ReceiveAsync().WithTimeout(TimeSpan.FromSeconds(5)).ConfigureAwait(continueOnCapturedContext: true);
+                            var udpresult = await (pending = pending ?? client.ReceiveAsync()).WithTimeout(TimeSpan.FromSeconds(5)).ConfigureAwait(continueOnCapturedContext: true);
+                            pending = null;
                             if (udpresult.Buffer.Length > 6)
                             {
                                 receivedResults++;
@@ -43,7 +45,7 @@ namespace Artnet2Twinkly
                                 detected.Add(new Tuple<string, string>(name, udpresult.RemoteEndPoint.Address.ToString()));
                             }
                         }
-                        catch (SocketException) { }
+                        catch (SocketException) { pending = null; }
                         catch (TimeoutException) { }
                     }
                 }

@@ -465,7 +465,8 @@ namespace Artnet2Twinkly
         }
         public static async Task<bool> ValidateOAuth(StringInfo stringInfo)
         {
-            var result = await (GetMode(stringInfo)) != "Invalid Token";
+            var mode = await (GetMode(stringInfo));
+            var result = !string.IsNullOrEmpty(mode) && mode != "Invalid Token";
             DBFunctions.AddInitializationLogEntry("ValidateOauth: " + stringInfo.OAuth.IPAddress, result.ToString());
 
             return result;
@@ -504,11 +505,11 @@ namespace Artnet2Twinkly
                         foundStringInfo.MacAddress = gestalt.MacAddress;
                     }
 
-                    foundStringInfo = DBFunctions.SavedStringInfos.Where(x => string.IsNullOrEmpty(x.MacAddress) && x.MacAddress == stringInfo.Gestalt.MacAddress).FirstOrDefault();
-                    if (foundStringInfo?.StringName != stringInfo.Gestalt?.DeviceName
-                        && stringInfo.Gestalt.DeviceName != null)
+                    foundStringInfo = DBFunctions.SavedStringInfos.Where(x => !string.IsNullOrEmpty(x.MacAddress) && x.MacAddress == gestalt.MacAddress).FirstOrDefault();
+                    if (foundStringInfo != null && foundStringInfo.StringName != gestalt.DeviceName
+                        && gestalt.DeviceName != null)
                     {
-                        foundStringInfo.StringName = stringInfo.Gestalt.DeviceName;
+                        foundStringInfo.StringName = gestalt.DeviceName;
                     }
                 }
 
@@ -615,7 +616,7 @@ namespace Artnet2Twinkly
 
             if( TwinklyWebApi.IsTwinklySquare(singleStringInfo.Gestalt.ProductCode))
             {
-                if(DBFunctions.SettingValues.SortTwinklySquareMapping)
+                if(DBFunctions.SettingValues.SortTwinklySquareMapping && layout != null)
                 {
                     var mappedCoordinates = layout.GetMappedCoordinates();
                     mappedCoordinates = mappedCoordinates.OrderBy(i => i.Y).ThenBy(i => i.X).ToList();
@@ -716,7 +717,7 @@ namespace Artnet2Twinkly
         public static async Task<bool> SetTimer(double now, double startTime, double endTime, StringInfo singleStringInfo)
         {
             Uri endPoint = new Uri("http://" + singleStringInfo.OAuth.IPAddress + "/xled/v1/timer", UriKind.Absolute);
-            string body = "{ \"time_now\":" + now + ",\"time_on\":" + (int)startTime + ",\"time_off\":" + (int)endTime + ",\"tz\":\"CST6CDT,M3.2.0,M11.1.0\"}";
+            string body = "{ \"time_now\":" + now.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"time_on\":" + (int)startTime + ",\"time_off\":" + (int)endTime + ",\"tz\":\"CST6CDT,M3.2.0,M11.1.0\"}";
             try
             {
                 HttpContent c = new StringContent(body, Encoding.UTF8, "application/json");

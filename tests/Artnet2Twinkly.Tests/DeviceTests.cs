@@ -370,5 +370,125 @@ namespace Artnet2Twinkly.Tests
                 listener.Stop();
             }
         }
+
+        // Logged out, a saved record without a MAC address (a device not yet found again) lets the others log in, and a
+        // device renamed since it was saved renames its record, so its channels are counted again.
+        [Fact]
+        public void ASavedRecordWithoutAMacAddressLetsTheOthersLogInAndARenamedDeviceRenamesItsRecord()
+        {
+            using (StandIn.Devices("127.0.0.27,name=Porch,leds=100"))
+            {
+                string folder = TestSettings.NewSettingsFolder();
+                TestSettings.Write(folder, "SavedStringInfoList.json", new List<SavedStringInfo>
+                {
+                    new SavedStringInfo { ID = 1, StringName = "Old porch", MacAddress = "98:cd:ac:00:00:1b", IPAddress = "127.0.0.27", StartChannel = 1 },
+                    new SavedStringInfo { ID = 2, StringName = "Shed", IPAddress = "127.0.0.28", StartChannel = 301 }
+                });
+                var form = Start(folder);
+                try
+                {
+                    Until(form, () => Find(form, "Old porch").IsFound);
+                    Assert.Equal("Porch", DBFunctions.GetSavedStringInfoByMacAddress("98:cd:ac:00:00:1b").StringName);
+                    Assert.Equal("Old porch  (1-300)", Find(form, "Old porch").Text);
+                }
+                finally
+                {
+                    Close(form);
+                }
+            }
+        }
+
+        // A Twinkly Square whose firmware has no layout call (it answers "Resource not found.") logs in with the sorted
+        // Square mapping on; a listener answers as the Square (every device stand-in has a layout call).
+        [Fact]
+        public void ASquareWithoutALayoutCallLogsInWithTheSortedSquareMappingOn()
+        {
+            TestSettings.NewSettingsFolder();
+            DBFunctions.Initialize();
+            DBFunctions.SettingValues.SortTwinklySquareMapping = true;
+            var answers = new Dictionary<string, string>
+            {
+                ["/xled/v1/login"] = "{\"authentication_token\":\"AAAAAAAAAAA=\",\"authentication_token_expires_in\":14400,\"challenge-response\":\"c\",\"code\":1000}",
+                ["/xled/v1/verify"] = "{\"code\":1000}",
+                ["/xled/v1/gestalt"] = "{\"product_code\":\"TWQ064STW\",\"device_name\":\"Square\",\"mac\":\"98:cd:ac:00:00:18\",\"number_of_led\":64,\"led_profile\":\"RGB\",\"code\":1000}",
+                ["/xled/v1/led/config"] = "{\"strings\":[{\"first_led_id\":0,\"length\":64}],\"code\":1000}",
+                ["/xled/v1/led/movie/config"] = "{\"leds_number\":64,\"code\":1000}"
+            };
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.24:80/");
+            listener.Start();
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    var context = listener.GetContext();
+                    byte[] body = System.Text.Encoding.UTF8.GetBytes(answers.TryGetValue(context.Request.Url.AbsolutePath, out string json) ? json : "Resource not found.");
+                    context.Response.StatusCode = json == null ? 404 : 200;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+            try
+            {
+                var square = System.Threading.Tasks.Task.Run(() => Connection.Login("127.0.0.24")).Result;
+                Assert.Equal("Square", square?.Gestalt.DeviceName);
+                Assert.True(square.IsGen1);
+                Assert.Null(square.Layout);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        // The first interface searched is a point-to-point link with nothing at its far end, so its wait times out; the device
+        // answers the broadcast on the next interface (made as in AutomaticSearchAddsTheDevicesItFindsInsideANetworkNamespace).
+        [Fact]
+        public void AutomaticSearchFindsADeviceThatAnswersOnlyOnTheNextInterface()
+        {
+            if (Environment.GetEnvironmentVariable("A2T_IN_NETNS") == null)
+            {
+                string ns = "a2t-search-" + Process.GetCurrentProcess().Id;
+                Func<string, string> run = args =>
+                {
+                    var p = Process.Start(new ProcessStartInfo("ip", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                    string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                    p.WaitForExit();
+                    Assert.True(p.ExitCode == 0, "ip " + args + ": " + output);
+                    return output;
+                };
+                run("netns add " + ns);
+                try
+                {
+                    foreach (string args in new[] { "link add d0 type veth peer name d1", "addr add 10.204.0.0/31 dev d0", "link add v0 type veth peer name v1",
+                        "addr add 10.203.0.1/24 dev v0", "addr add 10.203.0.2/24 dev v1" }.Concat(new[] { "lo", "d0", "d1", "v0", "v1" }.Select(l => "link set " + l + " up"))
+                        .Concat(new[] { "route add default via 10.203.0.2 dev v0", "route add 10.204.1.0/24 via 10.204.0.1 dev d0" }))
+                    {
+                        run("-n " + ns + " " + args);
+                    }
+                    string runner = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe");
+                    Assert.Contains("Total: 1, Errors: 0, Failed: 0", run("netns exec " + ns + " env A2T_IN_NETNS=1 mono " + runner + " " + typeof(DeviceTests).Assembly.Location
+                        + " -noshadow -method " + typeof(DeviceTests).FullName + "." + nameof(AutomaticSearchFindsADeviceThatAnswersOnlyOnTheNextInterface)));
+                }
+                finally
+                {
+                    run("netns del " + ns);
+                }
+                return;
+            }
+            using (StandIn.Devices("10.203.0.2,name=Porch,leds=100"))
+            {
+                var form = Start();
+                try
+                {
+                    Answering(() => Field<RadButton>(form, "btnAddDevice").PerformClick(), add => Field<RadButton>(add, "btnAutoSearchTwinkly").PerformClick());
+                    Until(form, () => Find(form, "Porch")?.IsFound == true, 30000);
+                }
+                finally
+                {
+                    Close(form);
+                }
+            }
+        }
     }
 }
