@@ -112,7 +112,7 @@ namespace Artnet2Twinkly
                 return;
             }
 
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
             DBFunctions.Initialize();
             if (DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.Artnet || DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.DMX)
@@ -214,7 +214,7 @@ namespace Artnet2Twinkly
                     httpListener.Start();
                     return true;
                 }
-                catch (Exception ex) { }
+                catch (Exception ex) { httpListener.Close(); }
             }
             httpListener = null;
             return false;
@@ -235,10 +235,12 @@ namespace Artnet2Twinkly
                 {
                     string error = "";
                     bool isJson = false;
+                    bool restart = false;
 
                     HttpListenerRequest req = ctx.Request;
                     var RawUrl = req.RawUrl;
                     string x = req.Url.ToString();
+                    bool fromDashboard = req.HttpMethod == "POST" && (req.Headers["Origin"] == null || req.Headers["Origin"] == req.Url.GetLeftPart(UriPartial.Authority)); // a form post from this page, or from no page (curl)
 
                     if (RawUrl == "/xled/v1/led/layout/full")
                     {
@@ -279,7 +281,7 @@ namespace Artnet2Twinkly
                         </html>
                         ";
 
-                        Application.Restart();
+                        restart = true;
                     }
                     else if (x.ToLower().Contains("authentication") && x.ToLower().Contains("failed"))
                     {
@@ -287,9 +289,13 @@ namespace Artnet2Twinkly
                     }
                     else
                     {
-                        if (x.ToLower().Contains("restart"))
+                        if (!fromDashboard)
                         {
-                            Application.Restart();
+                            // a link, or a post from another site's page, changes nothing: it gets the page
+                        }
+                        else if (x.ToLower().Contains("restart"))
+                        {
+                            restart = true;
                         }
                         else if (x.ToLower().Contains("off"))
                         {
@@ -353,10 +359,10 @@ namespace Artnet2Twinkly
                                         || selectedNode.DeviceType == Artnet2Twinkly.frmInterface.DeviceType.Group
                                         || selectedNode.DeviceType == Artnet2Twinkly.frmInterface.DeviceType.SubString)
                                     {
-                                        Task.Run(() =>
+                                        frmInterface.BeginInvoke(new MethodInvoker(() =>
                                         {
                                             ((frmInterface)frmInterface).btnEditSelectedNode.PerformClick();
-                                        });
+                                        }));
                                     }
                                     else
                                     {
@@ -376,7 +382,7 @@ namespace Artnet2Twinkly
                                     string formData = reader.ReadToEnd();
                                     formData = formData.Replace("%2C", ",");
                                     formData = formData.Substring(6);
-                                    ((frmInterface)frmInterface).SetWebManualRange(formData);
+                                    frmInterface.Invoke(new MethodInvoker(() => ((frmInterface)frmInterface).SetWebManualRange(formData)));
                                     Console.WriteLine("Received form data: " + formData);
                                 }
                             }
@@ -395,13 +401,13 @@ namespace Artnet2Twinkly
                         pageData += "<option>  </option>";
                         foreach (var device in devices) 
                         {
-                            pageData += "<option value='"+device+"'>"+device+"</option>";
+                            pageData += "<option value='"+WebUtility.HtmlEncode(device)+"'>"+WebUtility.HtmlEncode(device)+"</option>";
                         }
                         pageData += @"
                                 </select>
                                     
                                     <input type='submit' value='Select Device'>
-                                    <br>Selected Device:  "+selected+@"
+                                    <br>Selected Device:  "+WebUtility.HtmlEncode(selected)+@"
                                 </form>
                                 <br>
                                 <div style='color: red;'>"+error+"</div>";
@@ -451,7 +457,7 @@ namespace Artnet2Twinkly
                         </body></html>";
                     }
 
-                    if (req.HttpMethod == "POST" && req.Url.AbsolutePath == "/shutdown")
+                    if (fromDashboard && req.Url.AbsolutePath == "/shutdown")
                     {
                         Console.WriteLine("Shutdown requested");
                         runServer = false;
@@ -473,10 +479,15 @@ namespace Artnet2Twinkly
                     // Write out to the response stream (asynchronously), then close it
                     await resp.OutputStream.WriteAsync(data, 0, data.Length);
                     resp.Close();
+                    if (restart)
+                    {
+                        Application.Restart();
+                    }
                 }
                 catch (Exception ex)
                 {
-                    resp.Close();
+                    Console.WriteLine("Request failed: " + ex.Message);
+                    resp.Abort();
                 }
             }
         }

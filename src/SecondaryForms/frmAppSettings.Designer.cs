@@ -582,7 +582,7 @@ namespace Artnet2Twinkly
             // 
             // btnOpenFolder
             // 
-            btnOpenFolder.Location = new System.Drawing.Point(25, 629);
+            btnOpenFolder.Location = new System.Drawing.Point(25, 533);
             btnOpenFolder.Name = "btnOpenFolder";
             btnOpenFolder.Size = new System.Drawing.Size(125, 23);
             btnOpenFolder.TabIndex = 68;

@@ -201,7 +201,14 @@ namespace Artnet2Twinkly
            ProcessStartInfo proc = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, "admin");
             proc.UseShellExecute = true;
             proc.Verb = "runas";
-            Process.Start(proc);
+            try
+            {
+                Process.Start(proc);
+            }
+            catch (Win32Exception ex) when (ex.NativeErrorCode == 1223)
+            {
+                return; // the elevation prompt was cancelled: keep running as is
+            }
             Application.Exit();
 
         }
@@ -252,22 +259,30 @@ namespace Artnet2Twinkly
             {
                 string r = System.IO.File.ReadAllText(loadFileDialog.FileName);
 
-                byte[] raw = Convert.FromBase64String(r);
-                using (MemoryStream mso = new MemoryStream(raw))
+                try
                 {
-                    using (System.IO.Compression.GZipStream gs = new System.IO.Compression.GZipStream(mso, System.IO.Compression.CompressionMode.Decompress))
+                    byte[] raw = Convert.FromBase64String(r);
+                    using (MemoryStream mso = new MemoryStream(raw))
                     {
-                        using (MemoryStream ms = new MemoryStream())
+                        using (System.IO.Compression.GZipStream gs = new System.IO.Compression.GZipStream(mso, System.IO.Compression.CompressionMode.Decompress))
                         {
-                            gs.CopyTo(ms);
-                            var unziped = ms.ToArray();
-                            var str = Encoding.UTF8.GetString(unziped);
-                            var settings = Newtonsoft.Json.JsonConvert.DeserializeObject<DBFunctions.SavedSettingsAll>(str);
-                            DBFunctions.SaveToDisk(settings.SettingValues);
-                            DBFunctions.SaveToDisk(settings.SavedGridInfos);
-                            DBFunctions.SaveToDisk(settings.SavedStringInfos);
+                            using (MemoryStream ms = new MemoryStream())
+                            {
+                                gs.CopyTo(ms);
+                                var unziped = ms.ToArray();
+                                var str = Encoding.UTF8.GetString(unziped);
+                                var settings = Newtonsoft.Json.JsonConvert.DeserializeObject<DBFunctions.SavedSettingsAll>(str);
+                                DBFunctions.SaveToDisk(settings.SettingValues);
+                                DBFunctions.SaveToDisk(settings.SavedGridInfos);
+                                DBFunctions.SaveToDisk(settings.SavedStringInfos);
+                            }
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Restore failed: " + ex.Message, "Error");
+                    return;
                 }
 
                 Application.Restart();

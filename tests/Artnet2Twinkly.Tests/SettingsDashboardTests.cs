@@ -49,10 +49,14 @@ namespace Artnet2Twinkly.Tests
             DBFunctions.SettingValues = new SettingValues();
         }
 
-        private static string Request(string path, string form = null)
+        private static string Request(string path, string form = null, string origin = null)
         {
             using (var client = new HttpClient())
             {
+                if (origin != null)
+                {
+                    client.DefaultRequestHeaders.Add("Origin", origin);
+                }
                 Task<HttpResponseMessage> call = form == null ? client.GetAsync(Program.url + path) : client.PostAsync(Program.url + path, new StringContent(form));
                 Assert.True(TestSettings.PumpUntil(() => call.IsCompleted, 20000));
                 return (int)call.Result.StatusCode + " " + call.Result.Content.ReadAsStringAsync().Result;
@@ -225,6 +229,68 @@ namespace Artnet2Twinkly.Tests
                 finally
                 {
                     Program.SetTestMode(false);
+                    Stop(form);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheDashboardShowsNamesAsTextAndOnlyPostsFromItsOwnPageOrNoPageChangeModes()
+        {
+            using (StandIn.Devices("127.0.0.65,name=Porch<b>\\'1\\',leds=100"))
+            {
+                frmInterface form = StartMainWindow(new SavedStringInfo { ID = 1, StringName = "Porch<b>'1'", MacAddress = "98:cd:ac:00:00:41", IPAddress = "127.0.0.65", StartChannel = 1 });
+                try
+                {
+                    Assert.True(TestSettings.PumpUntil(() => form.GetTreeviewDevices().SequenceEqual(new[] { "Porch<b>'1'  (1-300)" }) && Modes().SequenceEqual(new[] { "movie" })));
+                    Assert.Contains("<option value='Porch&lt;b&gt;&#39;1&#39;  (1-300)'>Porch&lt;b&gt;&#39;1&#39;  (1-300)</option>", Request("/"));
+                    Assert.Contains("Selected Device:  Porch&lt;b&gt;&#39;1&#39;  (1-300)", Request("/selectdevice", "device=" + WebUtility.UrlEncode(form.GetTreeviewDevices()[0])));
+
+                    Request("/off"); // a link
+                    Request("/off", "", "http://elsewhere.example"); // another site's page
+                    Assert.Equal(new[] { "movie" }, Modes());
+                    Request("/off", "", new Uri(Program.url).GetLeftPart(UriPartial.Authority)); // the dashboard's own page
+                    Assert.Equal(new[] { "off" }, Modes());
+                }
+                finally
+                {
+                    Stop(form);
+                }
+            }
+        }
+
+        [Fact]
+        public void LiveSelectionFromTheDashboardOpensTheEditorOnTheWindowsThreadAndSelectsTheRange()
+        {
+            using (StandIn.Devices("127.0.0.64,name=Porch,leds=100"))
+            {
+                frmInterface form = StartMainWindow(new SavedStringInfo { ID = 1, StringName = "Porch", MacAddress = "98:cd:ac:00:00:40", IPAddress = "127.0.0.64", StartChannel = 1 });
+                bool? onWindowThread = null;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) => // once the range is selected, closes the editor and answers No to committing
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                    {
+                        box.DialogResult = DialogResult.No;
+                    }
+                    if (onWindowThread == null && form.getInLayoutEdit() && form.GetFrmEditLayout().getSelectedRange() == "1-5")
+                    {
+                        onWindowThread = !form.GetFrmEditLayout().InvokeRequired;
+                        form.BeginInvoke(new MethodInvoker(Program.closeFrmEditLayoutIfOpen));
+                    }
+                };
+                try
+                {
+                    Assert.True(TestSettings.PumpUntil(() => form.GetTreeviewDevices().Length == 1 && AllStrings.stringInfo.Values.Any(x => x?.Layout != null)));
+                    Request("/selectdevice", "device=Porch++%281-300%29");
+                    timer.Start();
+                    Assert.Contains("value=1-5>", Request("/liveselection", "range=1-5"));
+                    Assert.True(onWindowThread);
+                    Assert.True(TestSettings.PumpUntil(() => !form.getInLayoutEdit()));
+                }
+                finally
+                {
+                    timer.Dispose();
                     Stop(form);
                 }
             }
