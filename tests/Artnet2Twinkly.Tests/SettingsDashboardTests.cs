@@ -237,7 +237,7 @@ namespace Artnet2Twinkly.Tests
         [Fact]
         public void TheDashboardShowsNamesAsTextAndOnlyPostsFromItsOwnPageOrNoPageChangeModes()
         {
-            using (StandIn.Devices("127.0.0.65,name=Porch<b>\\'1\\',leds=100"))
+            using (StandIn.Devices("127.0.0.65,name=Porch<b>\\'1\\',leds=100")) // Mono splits a started program's arguments as a shell does
             {
                 frmInterface form = StartMainWindow(new SavedStringInfo { ID = 1, StringName = "Porch<b>'1'", MacAddress = "98:cd:ac:00:00:41", IPAddress = "127.0.0.65", StartChannel = 1 });
                 try
