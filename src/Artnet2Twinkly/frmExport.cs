@@ -87,7 +87,7 @@ namespace Artnet2Twinkly
             else
             {
                 _realLedString.FirstLedID = 0;
-                _realLedString.Length = _singleStringInfo.Gestalt.NumberOfLeds;
+                _realLedString.Length = _singleStringInfo?.Gestalt.NumberOfLeds ?? 0;
             }
 
             if (_singleStringInfo != null)
@@ -117,7 +117,7 @@ namespace Artnet2Twinkly
                 {
                     var virtualConfig = DBFunctions.GetSavedGridInfo(this._treeNode.Name);
                     sb = new StringBuilder();
-                    sb.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + $"<matrixmodel name=\"{this._treeNode.Name}\" parm1=\"{virtualConfig.Height}\" parm2=\"{virtualConfig.Width}\" parm3=\"1\" DisplayAs=\"Horiz Matrix\" StringType=\"RGB Nodes\" Transparency=\"0\" PixelSize=\"2\" ModelBrightness=\"\" Antialias=\"1\" StartSide=\"T\" Dir=\"L\" StrandNames=\"\" NodeNames=\"\" AlternateNodes=\"false\" SourceVersion=\"2022.03\">" + "</matrixmodel>");
+                    sb.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + $"<matrixmodel name=\"{System.Security.SecurityElement.Escape(this._treeNode.Name)}\" parm1=\"{virtualConfig.Height}\" parm2=\"{virtualConfig.Width}\" parm3=\"1\" DisplayAs=\"Horiz Matrix\" StringType=\"RGB Nodes\" Transparency=\"0\" PixelSize=\"2\" ModelBrightness=\"\" Antialias=\"1\" StartSide=\"T\" Dir=\"L\" StrandNames=\"\" NodeNames=\"\" AlternateNodes=\"false\" SourceVersion=\"2022.03\">" + "</matrixmodel>");
                     generatedSomething = true;
                 }
                 else
@@ -385,7 +385,7 @@ namespace Artnet2Twinkly
                                 _largestY = realY;
                                 _largestYSegment = $"{(_chunkedLedString.FirstLedID + 1)}-{(_chunkedLedString.FirstLedID + _chunkedLedString.Length)}";
                             }
-                            _wouldntFit = wouldntFitCount;
+                            _wouldntFit += wouldntFitCount;
 
                             var max = 1000;
                             if(magicq)
@@ -423,7 +423,7 @@ namespace Artnet2Twinkly
                             if (xlights)
                             {
                                 sb.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + Environment.NewLine);
-                                sb.Append($"<custommodel name=\"{_nodeText}\" parm1=\"{realX}\" parm2=\"{realY}\" Depth=\"{realZ}\" StringType=\"{stringType}\" Transparency=\"0\" PixelSize=\"2\" ModelBrightness=\"\" Antialias=\"1\" StrandNames=\"\" NodeNames=\"\" CustomModel=\"");
+                                sb.Append($"<custommodel name=\"{System.Security.SecurityElement.Escape(_nodeText)}\" parm1=\"{realX}\" parm2=\"{realY}\" Depth=\"{realZ}\" StringType=\"{stringType}\" Transparency=\"0\" PixelSize=\"2\" ModelBrightness=\"\" Antialias=\"1\" StrandNames=\"\" NodeNames=\"\" CustomModel=\"");
                             }
                             else if (wled)
                             {
@@ -450,7 +450,7 @@ namespace Artnet2Twinkly
                                 }
                                 sb.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>"+Environment.NewLine);
                                 sb.Append("<PixelEditorPropExport version=\"1\">"+Environment.NewLine);
-                                sb.Append($"<PropClass id=\"{Guid.NewGuid()}\" BulbShape=\"Square\" ChannelGrid=\"{lpepropSlotsPerPixelString}\" Comment=\"\" CustomBulbColor=\"FFFFFF80\" DeviceType=\"DMX\" DimmingCurveName=\"None\" IndividualChannels=\"False\" LegacySequenceMethod=\"\" MaxChannels=\"{universeSize}\" Opacity=\"255\" MasterDimmable=\"True\" PreviewBulbSize=\"2\" RgbOrder=\"{lorColorOrder}\" MasterPropId=\"\" SeparateIds=\"False\" StartLocation=\"n/a\" StringType=\"{stringType}\" TraditionalColors=\"\" TraditionalType=\"Multicolor_string_1_ch\" EffectBulbSize=\"1\" Tag=\"\" Name=\"{_nodeText}\">"+Environment.NewLine);
+                                sb.Append($"<PropClass id=\"{Guid.NewGuid()}\" BulbShape=\"Square\" ChannelGrid=\"{lpepropSlotsPerPixelString}\" Comment=\"\" CustomBulbColor=\"FFFFFF80\" DeviceType=\"DMX\" DimmingCurveName=\"None\" IndividualChannels=\"False\" LegacySequenceMethod=\"\" MaxChannels=\"{universeSize}\" Opacity=\"255\" MasterDimmable=\"True\" PreviewBulbSize=\"2\" RgbOrder=\"{lorColorOrder}\" MasterPropId=\"\" SeparateIds=\"False\" StartLocation=\"n/a\" StringType=\"{stringType}\" TraditionalColors=\"\" TraditionalType=\"Multicolor_string_1_ch\" EffectBulbSize=\"1\" Tag=\"\" Name=\"{System.Security.SecurityElement.Escape(_nodeText)}\">"+Environment.NewLine);
                                 sb.Append($"<shape ShapeName=\"Custom\" OffsetX=\"0\" OffsetY=\"0\" ScaleX=\"1\" ScaleY=\"1\" Radians=\"0\" CustomWidth=\"{realX}\" CustomHeight=\"{realY}\" CellSize=\"0\" CustomGrid=\"");
                             }
 
@@ -567,7 +567,7 @@ namespace Artnet2Twinkly
                                     foreach (var sm in submodelValues)
                                     {
                                         string line0 = sm.Selection;
-                                        sb.Append($"\n<subModel name=\"{sm.SubmodelName}\" layout=\"\" type=\"ranges\" bufferstyle=\"Default\" line0 = \"{line0}\">");
+                                        sb.Append($"\n<subModel name=\"{System.Security.SecurityElement.Escape(sm.SubmodelName)}\" layout=\"\" type=\"ranges\" bufferstyle=\"Default\" line0 = \"{line0}\">");
                                         sb.Append("\n     <ControllerConnection />");
                                         sb.Append($"\n</subModel>");
                                     }
@@ -654,17 +654,18 @@ namespace Artnet2Twinkly
         {
             this._largestX = 0;
             this._largestY = 0;
+            this._wouldntFit = 0;
             if (chkSplitHugeModels.Checked)
             {
                 var count = 0;
                 for (int i = 0; i < _realLedString.Length; i += (int)numMaxPixelsPerChunk.Value)
                 {
                     count++;
-                    _chunkedLedString.FirstLedID = i;
+                    _chunkedLedString.FirstLedID = _realLedString.FirstLedID + i;
                     _chunkedLedString.Length = (int)numMaxPixelsPerChunk.Value;
-                    if (_chunkedLedString.FirstLedID + _chunkedLedString.Length > _realLedString.Length)
+                    if (i + _chunkedLedString.Length > _realLedString.Length)
                     {
-                        _chunkedLedString.Length = _realLedString.Length - _chunkedLedString.FirstLedID;
+                        _chunkedLedString.Length = _realLedString.Length - i;
                     }
 
                     this.Export(testModeOnly, count);
@@ -706,13 +707,13 @@ namespace Artnet2Twinkly
                 // skip options we won't need (such as 3d)
                 if ((i >= 16 && bestWouldntFit > 0) || i < 16)
                 {
-                    var zdimensionModifierTemp = _is3d || chkAdvanced2dExport.Checked ? (int)numZLayers.Value : 1;
                     setControlValues(i);
+                    var zdimensionModifierTemp = _is3d || chkAdvanced2dExport.Checked ? (int)numZLayers.Value : 1;
                     ExportSetup(true);
 
                     if (_wouldntFit < bestWouldntFit || _wouldntFit == 0)
                     {
-                        if ((decimal)(_largestX * _largestY) * zdimensionModifier <= (decimal)(bestX * bestY) * zdimensionModifierTemp)
+                        if ((decimal)(_largestX * _largestY) * zdimensionModifierTemp <= (decimal)(bestX * bestY) * zdimensionModifier)
                         {
                             bestY = _largestY;
                             bestX = _largestX;

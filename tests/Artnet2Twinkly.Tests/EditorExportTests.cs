@@ -145,6 +145,35 @@ namespace Artnet2Twinkly.Tests
         }
 
         [Fact]
+        public void RotatingTurnsTheLayoutAboutItsCentre()
+        {
+            using (StandIn.Devices("127.0.0.55,name=Bar,leds=5,layout=linear"))
+            {
+                var form = OpenEditor(LogIn("127.0.0.55", "Bar"), "Bar");
+                try
+                {
+                    Func<List<EditCoordinate>> leds = () => Field<List<EditCoordinate>>(form, "_previewLedCoords");
+                    // a row one deep and one high, turned about its centre (left/right, then clockwise): its middle stays put
+                    foreach (string button in new[] { "btnRotateRight", "btnRotateClockwise" })
+                    {
+                        Func<float[]> middle = () => new[] { leds().Average(c => c.X), leds().Average(c => c.Y), leds().Average(c => c.Z), leds().Max(c => c.X) - leds().Min(c => c.X) };
+                        var before = middle();
+                        Call(form, button + "_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                        TestSettings.PumpUntil(() => false, 300);
+                        Call(form, button + "_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                        var after = middle();
+                        Assert.True(after[3] < before[3] - 1, button); // it turned
+                        Assert.True(Math.Abs(after[0] - before[0]) + Math.Abs(after[1] - before[1]) + Math.Abs(after[2] - before[2]) < 1, button);
+                    }
+                }
+                finally
+                {
+                    AnsweringDialogs(form.Close); // its edits are not committed
+                }
+            }
+        }
+
+        [Fact]
         public void SubmodelIsSavedKeptOnDiskChosenAndDeleted()
         {
             using (StandIn.Devices("127.0.0.51,name=Wall,leds=10,layout=2d"))
@@ -196,10 +225,12 @@ namespace Artnet2Twinkly.Tests
         }
 
         // Opens the export window for the string, sets the type and options, and presses Export (or Test) answering its file dialogs.
-        private static frmExport Export(string name, string type, Action<frmExport> options, bool testOnly, params string[] files)
+        private static frmExport Export(string name, string type, Action<frmExport> options, bool testOnly, params string[] files) =>
+            Export(new frmInterface.MyTreeNode(name) { Name = name, MacAddress = AllStrings.stringInfo[1].Gestalt.MacAddress }, type, options, testOnly, files);
+
+        private static frmExport Export(frmInterface.MyTreeNode node, string type, Action<frmExport> options, bool testOnly, params string[] files)
         {
-            var node = new frmInterface.MyTreeNode(name) { Name = name, MacAddress = AllStrings.stringInfo[1].Gestalt.MacAddress };
-            var form = new frmExport(node, name);
+            var form = new frmExport(node, node.Name);
             form.Show();
             Field<RadDropDownList>(form, "ddlExportType").Text = type;
             options?.Invoke(form);
@@ -272,6 +303,26 @@ namespace Artnet2Twinkly.Tests
         }
 
         [Fact]
+        public void TheSecondStringOfADeviceExportsItsOwnLedsWholeOrSplit()
+        {
+            using (StandIn.Devices("127.0.0.56,name=Duo,leds=10,strings=2,layout=2d"))
+            {
+                StringInfo si = LogIn("127.0.0.56", "Duo");
+                // LEDs 1-5 in a row, 6-10 in a column: the second string is a model 1 wide and 5 high
+                si.Layout.Coordinates = Enumerable.Range(0, 10).Select(i => i < 5 ? new Coordinate { X = i / 2f - 1, Y = 0.5f } : new Coordinate { X = 0.5f, Y = (i - 5) / 2f - 1 }).ToArray();
+                var node = new frmInterface.MyTreeNode("Duo") { Name = "Duo", MacAddress = si.Gestalt.MacAddress, LEDString = si.Config.Strings[1] };
+                string[] files = { Path.Combine(DBFunctions.GetPath(), "Duo.xmodel"), Path.Combine(DBFunctions.GetPath(), "Duo1.xmodel") };
+                Export(node, EXPORT_TYPE.XLIGHTS, null, false, files[0]).Close();
+                Export(node, EXPORT_TYPE.XLIGHTS, f => Field<RadCheckBox>(f, "chkSplitHugeModels").Checked = true, false, files[1]).Close();
+                Assert.Contains("parm1=\"1\" parm2=\"5\"", File.ReadAllText(files[0]));
+                Assert.Equal(File.ReadAllText(files[0]), File.ReadAllText(files[1]));
+
+                // a group with no installation behind it (logged out) opens, with nothing to export
+                Export(new frmInterface.MyTreeNode("Home") { Name = "Home", DeviceType = frmInterface.DeviceType.Group }, EXPORT_TYPE.XLIGHTS, null, true).Close();
+            }
+        }
+
+        [Fact]
         public void LightsThatCollideTakeAFreeNeighbourCellOrCountAsWouldntFit()
         {
             using (StandIn.Devices("127.0.0.53,name=Bar,leds=7,layout=linear"))
@@ -281,6 +332,9 @@ namespace Artnet2Twinkly.Tests
                 si.Layout.Coordinates = new[] { -1f, 1f, 0, 0, 0, 0, 0 }.Select(x => new Coordinate { X = x, Y = 0.5f }).ToArray();
                 var form = Export("Bar", EXPORT_TYPE.MAGICQ, null, true);
                 Assert.Contains("Wouldn't Fit:2", Field<RadTextBox>(form, "txtExportTestInfo").Text);
+                // Settings detect: two z-layers fit all five in the same 3x2 cells, but that is twice the volume, so it keeps one layer
+                Field<RadButton>(form, "btnSettingsDetect").PerformClick();
+                Assert.Contains("Z-layers:1", Field<RadTextBox>(form, "txtExportTestInfo").Text);
                 form.Close();
             }
         }

@@ -21,7 +21,7 @@ namespace Artnet2Twinkly
         private MyTreeNode _myTreeNode;
         private string[] undoArray = new string[8000];
         private bool _previewToString = false;
-        private readonly System.Timers.Timer timer = new System.Timers.Timer(20);
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 20 };
         private List<EditCoordinate> _previewLedCoords = new List<EditCoordinate>();
 
         private bool _committed = true;
@@ -62,7 +62,7 @@ namespace Artnet2Twinkly
             InitializeComponent();
             isAGroup = myTreeNode.DeviceType == DeviceType.Group;
 
-            timer.Elapsed += new ElapsedEventHandler((x,f) => TimerFunc());  
+            timer.Tick += new EventHandler((x,f) => TimerFunc());  
             timer.Start();
 
             _is3d = singleStringInfo.Layout?.Source == "3d";
@@ -819,7 +819,7 @@ namespace Artnet2Twinkly
                         {
                             if (useStartingNode)
                             {
-                                desiredOffset = (int)(numLightIndex.Value - 1);
+                                desiredOffset = (int)(numLightIndex.Value - 1) - _ledString.FirstLedID;
                                 if(desiredOffset > maximumStartingOffset)
                                 {
                                     MessageBox.Show($"For the selected model, the largest allowed starting index is {maximumStartingOffset+1}", "Import Error");
@@ -874,7 +874,7 @@ namespace Artnet2Twinkly
                     {
                         foreach (var mapped in list)
                         {
-                            mapped.Index += desiredOffset + _ledString.FirstLedID;
+                            mapped.Index += desiredOffset;
                         }
                     }
 
@@ -968,8 +968,8 @@ namespace Artnet2Twinkly
             {
                 point.X -= minx;
                 point.Z -= minz;
-                float x = cos * (point.X - (maxx - minx) / 2) - sin * (point.Z - (maxx - minx) / 2) + (maxx - minx) / 2;
-                float z = sin * (point.X - (maxx - minx) / 2) + cos * (point.Z - (maxx - minx) / 2) + (maxx - minx) / 2;
+                float x = cos * (point.X - (maxx - minx) / 2) - sin * (point.Z - (maxz - minz) / 2) + (maxx - minx) / 2;
+                float z = sin * (point.X - (maxx - minx) / 2) + cos * (point.Z - (maxz - minz) / 2) + (maxz - minz) / 2;
 
                 point.Z = z;
                 point.X = x;
@@ -996,8 +996,8 @@ namespace Artnet2Twinkly
             {
                 point.Y -= miny;
                 point.Z -= minz;
-                float y = cos * (point.Y - (maxy - miny) / 2) - sin * (point.Z - (maxy - miny) / 2) + (maxy - miny) / 2;
-                float z = sin * (point.Y - (maxy - miny) / 2) + cos * (point.Z - (maxy - miny) / 2) + (maxy - miny) / 2;
+                float y = cos * (point.Y - (maxy - miny) / 2) - sin * (point.Z - (maxz - minz) / 2) + (maxy - miny) / 2;
+                float z = sin * (point.Y - (maxy - miny) / 2) + cos * (point.Z - (maxz - minz) / 2) + (maxz - minz) / 2;
                 point.Z = z;
                 point.Y = y;
                 point.Y += miny;
@@ -1024,8 +1024,8 @@ namespace Artnet2Twinkly
             {
                 point.Y -= miny;
                 point.X -= minx;
-                float y = cos * (point.Y - (maxy - miny) / 2) - sin * (point.X - (maxy - miny) / 2) + (maxy - miny) / 2;
-                float x = sin * (point.Y - (maxy - miny) / 2) + cos * (point.X - (maxy - miny) / 2) + (maxy - miny) / 2;
+                float y = cos * (point.Y - (maxy - miny) / 2) - sin * (point.X - (maxx - minx) / 2) + (maxy - miny) / 2;
+                float x = sin * (point.Y - (maxy - miny) / 2) + cos * (point.X - (maxx - minx) / 2) + (maxx - minx) / 2;
                 point.X = x;
                 point.Y = y;
                 point.Y += miny;
@@ -1514,6 +1514,7 @@ namespace Artnet2Twinkly
 
         private void btnRotateCounterclockwise_MouseDown(object sender, MouseEventArgs e)
         {
+            lastClick = DateTime.Now;
             rotateCounterclockwisePressed = true;
             AppendUndoRecord();
         }
@@ -1526,6 +1527,7 @@ namespace Artnet2Twinkly
 
         private void btnRotateClockwise_MouseDown(object sender, MouseEventArgs e)
         {
+            lastClick = DateTime.Now;
             rotateClockwisePressed = true;
             AppendUndoRecord();
         }
