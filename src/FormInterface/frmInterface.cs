@@ -108,6 +108,7 @@ namespace Artnet2Twinkly
             var macAddress = GetSelectedNodeMacAddress(true);
             frmBrightness frm = new frmBrightness(macAddress);
             var dr = frm.ShowDialog();
+            frm.Dispose();
         }
 
         private async void btnHack_Click(object sender, EventArgs e)
@@ -224,6 +225,11 @@ namespace Artnet2Twinkly
         }
 
         private void mnuBackupLayout_Click(object sender, EventArgs e) {
+            if (_selectedNode == null) {
+                MessageBox.Show("Nothing selected.");
+                return;
+            }
+
             var sfd = new SaveFileDialog();
 
             bool isLoggedIn = Program.GetIsLoggedIn();
@@ -254,13 +260,14 @@ namespace Artnet2Twinkly
 
                     layout = stringInfo.Layout;
                 }
-                else if (_selectedNode.DeviceType == DeviceType.Group && isLoggedIn) {
+                else if (_selectedNode.DeviceType == DeviceType.Group) {
                     var rootObject = TwinklyObject.GetMatchingRootObjectByName(_selectedNode.Text);
-                    if (rootObject != null) {
+                    if (rootObject != null && isLoggedIn) {
                         layout = rootObject.layout.GetConvertedLayout(0, 0);
                     }
                     else {
                         MessageBox.Show("Groups cannot be backed up unless you are logged in.");
+                        return;
                     }
                 }
             }
@@ -411,16 +418,16 @@ namespace Artnet2Twinkly
                     {
                         changed = true;
                     }
+                }
 
-                    if (changed == true) {
-                        var dr = MessageBox.Show("Unsaved edit.  Save?", "Warning", MessageBoxButtons.YesNoCancel);
-                        if (dr == DialogResult.Cancel) {
-                            return false;
-                        }
-                        else if (dr == DialogResult.Yes) {
-                            btnSaveChannel_Click(null, null);
-                            return true;
-                        }
+                if (changed == true) {
+                    var dr = MessageBox.Show("Unsaved edit.  Save?", "Warning", MessageBoxButtons.YesNoCancel);
+                    if (dr == DialogResult.Cancel) {
+                        return false;
+                    }
+                    else if (dr == DialogResult.Yes) {
+                        btnSaveChannel_Click(null, null);
+                        return true;
                     }
                 }
             }

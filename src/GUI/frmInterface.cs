@@ -99,6 +99,7 @@ namespace Artnet2Twinkly
                     if (stringInfo.Layout.Coordinates.Count() == 0)
                     {
                         MessageBox.Show("No editable points were found.");
+                        return;
                     }
                     if (stringInfo.Layout.GetMappedCoordinates().Count != stringInfo.Gestalt.NumberOfLeds && TwinklyWebApi.IsTwinklyLine(stringInfo.Gestalt?.ProductCode ?? "unknown"))
                     {
@@ -119,6 +120,7 @@ namespace Artnet2Twinkly
                             {
                                 error = int.TryParse(split[0], out var start);
                                 error &= int.TryParse(split[1], out var end);
+                                error &= start >= 1 && end <= stringInfo.Gestalt.NumberOfLeds;
                                 if (error)
                                 {
                                     var node = new MyTreeNode();
@@ -151,6 +153,7 @@ namespace Artnet2Twinkly
                         _inLayoutEdit = true;
                         _frmEditLayout.ShowDialog();
                         _inLayoutEdit = false;
+                        _frmEditLayout.Dispose();
                         RequestRender();
                     }
                 }
@@ -258,8 +261,8 @@ namespace Artnet2Twinkly
                     );
 
                     Color ledColor = state.IsStreaming ? Color.Gray : Color.White;
-                    Pen ledBorder = state.IsStreaming ? new Pen(Color.DarkGray) : new Pen(Color.LightGray);
-                    Pen highlightPen = new Pen(Color.Crimson, 1f);
+                    using Pen ledBorder = state.IsStreaming ? new Pen(Color.DarkGray) : new Pen(Color.LightGray);
+                    using Pen highlightPen = new Pen(Color.Crimson, 1f);
 
                     Rectangle drawRect;
                     Rectangle canvasRect = new Rectangle(0, 0,
@@ -276,7 +279,7 @@ namespace Artnet2Twinkly
                                 FinishRender(bmp);
                                 return;
                             }
-                            Font font = new Font("Arial", 20, FontStyle.Bold);
+                            using Font font = new Font("Arial", 20, FontStyle.Bold);
                             Brush textBrush = Brushes.White;
                             PointF textLocation = new PointF(10, 10);
                             g.DrawString("Brightness:  " + si.DMX[0].ToString(), font, textBrush, textLocation);
@@ -399,7 +402,7 @@ namespace Artnet2Twinkly
                                         byte[] liveBytes;
                                         if (showLivePreview && isTestMode)
                                         {
-                                            liveBytes = si?.Frame?.FrameBytes ?? new byte[0];
+                                            liveBytes = si?.Frame?.FrameBytes?.ToArray() ?? new byte[0];
                                         }
                                         else if (showLivePreview && startChannel > 0 && endChannel > 0)
                                         {
@@ -508,8 +511,10 @@ namespace Artnet2Twinkly
                         }
                     }
                 }
-                if (_selectedNode.Name != state.SelectedNode.Name)
+                if (_selectedNode?.Name != state.SelectedNode?.Name)
                 {
+                    bmp.Dispose();
+                    _isRendering = false;
                     return;
                 }
                 FinishRender(bmp);

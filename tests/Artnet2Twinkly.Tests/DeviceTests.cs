@@ -370,5 +370,28 @@ namespace Artnet2Twinkly.Tests
                 listener.Stop();
             }
         }
+
+        [Fact]
+        public void AnEditedGridIsAskedAboutWhenTheSelectionChangesAndSavedOnYes()
+        {
+            string folder = TestSettings.NewSettingsFolder();
+            TestSettings.Write(folder, "SavedGridInfoList.json", new List<SavedGridInfo> { new SavedGridInfo { ID = 1, GridName = "Matrix", StartChannel = 601, Width = 4, Height = 2 } });
+            var form = Start(folder);
+            try
+            {
+                Select(form, Find(form, "Matrix"));
+                Assert.Empty(Answering(() => Select(form, Find(form, "Virtual")))); // unchanged: nothing to ask
+                Select(form, Find(form, "Matrix"));
+                Field<RadSpinEditor>(form, "numStartChannel").NullableValue = 701;
+                Assert.Equal(new[] { "Unsaved edit.  Save?" }, Answering(() => Select(form, Find(form, "Virtual")), answer: DialogResult.Yes));
+                DBFunctions.Initialize();
+                var saved = DBFunctions.GetSavedGridInfo("Matrix");
+                Assert.Equal(new[] { 701, 4, 2 }, new[] { saved.StartChannel, saved.Width, saved.Height });
+            }
+            finally
+            {
+                Close(form);
+            }
+        }
     }
 }

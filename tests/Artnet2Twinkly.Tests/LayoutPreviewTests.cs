@@ -386,6 +386,36 @@ namespace Artnet2Twinkly.Tests
         }
 
         [Fact]
+        public void BackupWithNothingSelectedOrOfAGroupWithNoCloudLayoutSaysSoAndWritesNoFile()
+        {
+            using (CloudTests.Cloud(8797, products: "[" + Product(49, 20, i => FormattableString.Invariant($"[{i / 20.0}, 0, 0]")) + "]"))
+            using (StandIn.Devices("127.0.0.49,name=D49,mac=02:00:00:00:00:49,leds=20,layout=2d"))
+            {
+                Assert.True(Wait(Connection.SetGroup(Wait(Connection.Login("127.0.0.49")), "Garden"))); // a group the cloud does not know
+                CloudTests.SignIn("Garden");
+                var form = Show(1);
+                string file = Path.Combine(DBFunctions.GetPath(), "Garden.json");
+                try
+                {
+                    var seen = new List<string>();
+                    using (var save = new Timer { Interval = 50 }) // saves any file dialog that opens
+                    {
+                        save.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList().ForEach(f => File(file, "Save")(f));
+                        save.Start();
+                        using (new Answers(Message(seen))) Field<RadMenuItem>(form, "mnuBackupLayout").PerformClick();
+                        Select(form, n => n.Name == "D49");
+                        using (new Answers(f => f.GetType().Name == "MessageBoxForm" && Click(f, "No"), Message(seen))) // "Unsaved edit.  Save?", then
+                            Select(form, n => n.Name == "Garden"); // "Group was not found..."
+                        using (new Answers(Message(seen))) Field<RadMenuItem>(form, "mnuBackupLayout").PerformClick();
+                    }
+                    Assert.Equal(new[] { "Nothing selected.", "Groups cannot be backed up unless you are logged in." }, new[] { seen[0], seen[2] });
+                    Assert.False(System.IO.File.Exists(file));
+                }
+                finally { Stop(form); }
+            }
+        }
+
+        [Fact]
         public void TwinklyCoordinatesMapToThePreviewSpaceOrStretchToTheirOwnBounds()
         {
             var layout = new Layout { Coordinates = new[] { new Coordinate { X = -1, Y = 0, Z = -1 }, new Coordinate { X = 1, Y = 1, Z = 1 }, new Coordinate { X = 0, Y = 0.5f, Z = 0 } } };
