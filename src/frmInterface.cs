@@ -76,7 +76,6 @@ namespace Artnet2Twinkly
                         {
                             //unmapped data;
                             groupedStrings = null;
-                            testMode = false;
                             Program.SetTestMode(false);
                             btnStringTest.BackColor = storedTestButtonColor;
                             if (testMode)
@@ -84,6 +83,7 @@ namespace Artnet2Twinkly
                                 MessageBox.Show("Couldn't find the string in the loaded data");
 
                             }
+                            testMode = false;
                         }
 
                     }
@@ -367,6 +367,10 @@ namespace Artnet2Twinkly
                         rootObject.layout.aspectXY = 1;
                     }
                     numAspectRatioXY.Value = 1 / (decimal)rootObject.layout.aspectXY;
+                    if (rootObject.layout.aspectXZ == 0)
+                    {
+                        rootObject.layout.aspectXZ = 1;
+                    }
                     numAspectRatioXZ.Value = 1 / (decimal)rootObject.layout.aspectXZ;
                     txtLayoutType.Text = rootObject.layout.source;
                 }
@@ -505,6 +509,10 @@ namespace Artnet2Twinkly
                                 rootObject.layout.aspectXY = 1;
                             }
                             numAspectRatioXY.Value = 1 / (decimal)rootObject.layout.aspectXY;
+                            if (rootObject.layout.aspectXZ == 0)
+                            {
+                                rootObject.layout.aspectXZ = 1;
+                            }
                             numAspectRatioXZ.Value = 1 / (decimal)rootObject.layout.aspectXZ;
                             txtLayoutType.Text = rootObject.layout.source;
                         }
@@ -591,6 +599,10 @@ namespace Artnet2Twinkly
                                 rootObject.layout.aspectXY = 1;
                             }
                             numAspectRatioXY.Value = 1 / (decimal)rootObject.layout.aspectXY;
+                            if (rootObject.layout.aspectXZ == 0)
+                            {
+                                rootObject.layout.aspectXZ = 1;
+                            }
                             numAspectRatioXZ.Value = 1 / (decimal)rootObject.layout.aspectXZ;
                             txtLayoutType.Text = rootObject.layout.source;
                         }

@@ -127,7 +127,7 @@ namespace Artnet2Twinkly
                         found = true;
                     }
 
-                    if (!Program.GetIsLoggedIn() && groupNode != null)
+                    if (!Program.GetIsLoggedIn() && groupNode != null && parentTreeNode?.Parent != groupNode)
                     {
                         groupNode.Text += singleStringInfo?.Gestalt?.DeviceName;
                     }
@@ -210,7 +210,7 @@ namespace Artnet2Twinkly
 
             // if there are more than 1 string on this controller, show them each in a sub node
             MyTreeNode subNode;
-            if (singleStringInfo.Config.Strings.Length > 1)
+            if (singleStringInfo.Config.Strings.Length > 1 && parentTreeNode.Nodes.Count == 0)
             {
                 foreach (LEDString lString in singleStringInfo.Config.Strings)
                 {
@@ -241,7 +241,7 @@ namespace Artnet2Twinkly
                     }
                 }
             }
-            else
+            else if (groupNode == null)
             {
                 AddNode(parentTreeNode, groupNode);
             }
@@ -301,7 +301,14 @@ namespace Artnet2Twinkly
                 }
                 catch (IndexOutOfRangeException)
                 {
+                    _streaming = false;
                     Program.SetEnableStreaming(false);
+                    if (DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.E131)
+                    {
+                        E131Receiver.StopListener();
+                    }
+                    btnEditLayout.Visible = !_streaming;
+                    btnStringTest.Visible = !_streaming;
                     this.btnStream.Text = "Receive " + ((PROTOCOL_TYPE)DBFunctions.SettingValues.Protocol).ToString();
                     MessageBox.Show("async error.  Try again.", "Error");
                     return;

@@ -96,7 +96,7 @@ namespace Artnet2Twinkly
                     SavedStringInfo thisString = new SavedStringInfo()
                     {
                         StringName = device.device.name,
-                        StartChannel = startChannel.GetValueOrDefault(),
+                        StartChannel = startChannel ?? DBFunctions.GetSavedStringInfoByMacAddress(groupMacAddress).StartChannel,
                         IPAddress = device.device?.ip,
                         XYAspectRatio = 1 / Convert.ToDecimal(matchingGroupResult?.layout?.aspectXY ?? 1),
                         XZAspectRatio = 1 / Convert.ToDecimal(matchingGroupResult?.layout?.aspectXZ ?? 1),
@@ -360,7 +360,7 @@ namespace Artnet2Twinkly
 
         private async void btnAddDevice_Click(object sender, EventArgs e)
         {
-            frmAddDevice frmAddDevice = new frmAddDevice();
+            using frmAddDevice frmAddDevice = new frmAddDevice();
 
             DialogResult ret = frmAddDevice.ShowDialog();
 

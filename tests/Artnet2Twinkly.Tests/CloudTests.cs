@@ -372,5 +372,24 @@ namespace Artnet2Twinkly.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AnInstallationWithNoDevicesIsLeftOutOfTheTree()
+        {
+            using (Cloud(8797, "", @"[{""name"": ""Empty"", ""installation"": ""Home"", ""devices"": []}," + Products.Substring(1)))
+            {
+                SignIn("Porch");
+                var form = Show();
+                try
+                {
+                    Assert.True(TestSettings.PumpUntil(() => Tree(form).Length == 2));
+                    Assert.Equal(new[] { "Garage", "Porch" }, Tree(form).Select(x => x.Name).OrderBy(x => x));
+                }
+                finally
+                {
+                    Close(form);
+                }
+            }
+        }
     }
 }

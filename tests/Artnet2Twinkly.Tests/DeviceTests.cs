@@ -124,6 +124,9 @@ namespace Artnet2Twinkly.Tests
 
                     Assert.Equal(new[] { "This IP Address already belongs to Porch." }, AddByIp(form, "127.0.0.20"));
                     Assert.Equal(3, AllStrings.stringInfo.Count);
+                    var again = form.SingleStringLogin("127.0.0.21"); // announced again, a controller keeps its two sub nodes
+                    Until(form, () => again.IsCompleted);
+                    Assert.Equal(new[] { "Tree_1_125", "Tree_126_250" }, Find(form, "Tree").Nodes.Select(x => x.Text));
                     Select(form, Find(form, "Garden"));
                     Assert.Equal(new[] { "You cannot directly delete groups or categories." }, Answering(() => Field<RadButton>(form, "btnRemove").PerformClick()));
                 }
@@ -287,6 +290,52 @@ namespace Artnet2Twinkly.Tests
             finally
             {
                 Close(form);
+            }
+        }
+
+        // Signed in: layouts without depth (aspect ratio XZ 0) show, and a group saved with the start channel left empty keeps
+        // its devices' channels.
+        [Fact]
+        public void SignedInLayoutsWithoutDepthShowAndAGroupSavedWithNoStartChannelKeepsItsDevicesChannels()
+        {
+            using (CloudTests.Cloud(8796, "", @"[{""name"": ""Porch"", ""installation"": ""Home"", ""layout"": {""aspectXZ"": 0}, ""devices"": [
+                {""name"": ""Porch_Z"", ""mac"": ""02:00:00:00:00:76"", ""ip"": ""127.0.0.76"", ""ledCount"": 100, ""part"": 0},
+                {""name"": ""Porch_A"", ""mac"": ""02:00:00:00:00:77"", ""ip"": ""127.0.0.77"", ""ledCount"": 50, ""part"": 1}]},
+                {""name"": ""Garage"", ""installation"": ""Home"", ""layout"": {""aspectXZ"": 0}, ""devices"": [
+                {""name"": ""Garage"", ""mac"": ""02:00:00:00:00:78"", ""ip"": ""127.0.0.78"", ""ledCount"": 60}]}]"))
+            using (StandIn.Devices("127.0.0.76,name=Porch_Z,mac=02:00:00:00:00:76,leds=100", "127.0.0.77,name=Porch_A,mac=02:00:00:00:00:77,leds=50",
+                "127.0.0.78,name=Garage,mac=02:00:00:00:00:78,leds=60"))
+            {
+                CloudTests.SignIn("Porch", "Garage");
+                Assert.True(Program.TryBindListenerOnFreePort(out Program.listener, out Program.url));
+                var form = new frmInterface();
+                Program.frmInterface = form;
+                form.Show();
+                try
+                {
+                    Until(form, () => Nodes(form).Length == 2 && AllStrings.stringInfo.Count == 3);
+                    var start = Field<RadSpinEditor>(form, "numStartChannel");
+                    Action<string, int?> save = (name, channel) =>
+                    {
+                        Assert.Empty(Answering(() => Select(form, Find(form, name))));
+                        Assert.Equal("2d", Field<RadTextBox>(form, "txtLayoutType").Text);
+                        Assert.Equal(1, Field<RadSpinEditor>(form, "numAspectRatioXZ").Value);
+                        Assert.True(start.Visible);
+                        start.NullableValue = channel;
+                        Answering(() => Field<RadButton>(form, "btnSaveChannel").PerformClick());
+                    };
+                    save("Garage", 1);
+                    save("Porch", 10);
+                    save("Porch_Z", 1000);
+                    save("Porch", null); // its devices' channels are apart now, so the field is left empty
+                    Assert.Equal(new[] { 1, 1000, 310 }, new[] { "78", "76", "77" }.Select(x => DBFunctions.GetSavedStringInfoByMacAddress("02:00:00:00:00:" + x).StartChannel));
+                }
+                finally
+                {
+                    Close(form);
+                    Program.SetIsLoggedIn(false);
+                    TwinklyObject.MainObject = new TwinklyObject();
+                }
             }
         }
 

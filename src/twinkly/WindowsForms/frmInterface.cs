@@ -495,7 +495,7 @@ namespace Artnet2Twinkly
                             }
                             AddNode(mtn, null);
                         }
-                        else
+                        else if (installation.devices.Length == 1)
                         {
                             AddNode(new MyTreeNode(installation.name, installation.name, installation.devices[0].device.mac, Color.Gray, false, false, DeviceType.TwinklyString), null);
                         }
