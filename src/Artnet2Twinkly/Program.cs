@@ -506,7 +506,10 @@ namespace Artnet2Twinkly
             test.hwnd = handle;
             test.dwFlags = 0xF;
             test.uCount = uint.MaxValue;
-            FlashWindowEx(ref test);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                FlashWindowEx(ref test);
+            }
         }
 
         public class UniverseAndChannel

@@ -56,9 +56,9 @@ namespace Artnet2Twinkly.Tests
             return si;
         }
 
-        private static frmEditLayout OpenEditor(StringInfo si, string name)
+        private static frmEditLayout OpenEditor(StringInfo si, string name, LEDString part = null)
         {
-            var node = new frmInterface.MyTreeNode(name) { Name = name, MacAddress = si.Gestalt.MacAddress };
+            var node = new frmInterface.MyTreeNode(name) { Name = name, MacAddress = si.Gestalt.MacAddress, LEDString = part };
             var form = new frmEditLayout(si, node, name, 1, 1);
             form.Show();
             TestSettings.PumpUntil(() => false, 500); // lets the form take its size (the editor rescales on Resize)
@@ -67,8 +67,8 @@ namespace Artnet2Twinkly.Tests
         }
 
         // Runs act while a timer answers the modal dialogs it opens: message boxes are closed (their texts are returned),
-        // the given file dialog gets the next file name and Save.
-        private static List<string> AnsweringDialogs(Action act, FileDialog fileDialog = null, params string[] fileNames)
+        // or with typed given answered Yes and an input box gets typed and OK; the given file dialog gets the next file name and Save.
+        private static List<string> AnsweringDialogs(Action act, FileDialog fileDialog = null, string typed = null, params string[] fileNames)
         {
             var texts = new List<string>();
             var names = new Queue<string>(fileNames);
@@ -79,7 +79,12 @@ namespace Artnet2Twinkly.Tests
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
                     {
                         texts.Add(Field<string>(f, "msgbox_text"));
-                        f.Close();
+                        if (typed == null) f.Close(); else f.DialogResult = DialogResult.Yes;
+                    }
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => typed != null && f.Visible && f.GetType() == typeof(Form)).ToArray())
+                    {
+                        f.Controls.OfType<TextBox>().Single().Text = typed;
+                        f.DialogResult = DialogResult.OK;
                     }
                     if (fileDialog != null && names.Count > 0 && Field<Form>(fileDialog, "form").Visible && !Path.IsPathRooted(fileDialog.FileName))
                     {
@@ -174,6 +179,31 @@ namespace Artnet2Twinkly.Tests
         }
 
         [Fact]
+        public void ASmallerModelImportsAtAnOffsetOntoTheSecondString()
+        {
+            using (StandIn.Devices("127.0.0.57,name=Duo,leds=10,strings=2,layout=2d"))
+            {
+                StringInfo si = LogIn("127.0.0.57", "Duo");
+                var form = OpenEditor(si, "Duo", si.Config.Strings[1]); // LEDs 6-10
+                string file = Path.Combine(DBFunctions.GetPath(), "Pair.xmodel");
+                File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<custommodel name=\"Pair\" parm1=\"2\" parm2=\"1\" CustomModel=\"1,2\" />");
+                try
+                {
+                    // two lights at offset 2 of the string: LEDs 8 and 9 (indexes 7 and 8) take the model's two cells
+                    var texts = AnsweringDialogs(Field<RadMenuButtonItem>(form, "btnImportAll").PerformClick, Field<FileDialog>(form, "dlgLoadFile"), "2", file);
+                    Assert.Equal(new[] { "The xmodel pixel count is smaller than the string length.  Do you wish to import it at an offset location?" }, texts);
+                    var imported = Field<List<EditCoordinate>>(form, "_previewLedCoords").Where(c => c.Selected);
+                    Assert.Equal(new[] { 7, 8 }, imported.Select(c => c.Index));
+                    Assert.Equal(new[] { 0f, 160f }, imported.Select(c => c.X));
+                }
+                finally
+                {
+                    AnsweringDialogs(form.Close); // its edits are not committed
+                }
+            }
+        }
+
+        [Fact]
         public void SubmodelIsSavedKeptOnDiskChosenAndDeleted()
         {
             using (StandIn.Devices("127.0.0.51,name=Wall,leds=10,layout=2d"))
@@ -234,7 +264,7 @@ namespace Artnet2Twinkly.Tests
             form.Show();
             Field<RadDropDownList>(form, "ddlExportType").Text = type;
             options?.Invoke(form);
-            AnsweringDialogs(() => Field<RadButton>(form, testOnly ? "btnTest" : "btnExport").PerformClick(), Field<FileDialog>(form, "dlgExportFile"), files);
+            AnsweringDialogs(() => Field<RadButton>(form, testOnly ? "btnTest" : "btnExport").PerformClick(), Field<FileDialog>(form, "dlgExportFile"), null, files);
             return form;
         }
 
