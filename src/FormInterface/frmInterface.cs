@@ -323,8 +323,12 @@ namespace Artnet2Twinkly
                                         var rootObject = TwinklyObject.GetObjectContainingDevice(singleStringInfo.Gestalt.DeviceName,
                                             singleStringInfo.Gestalt.MacAddress);
                                         if (rootObject != null) {
+                                            int part = rootObject.devices.FirstOrDefault(x => x.device.mac == singleStringInfo.Gestalt.MacAddress)?.part ?? 0;
+                                            var groupStringInfo = rootObject.GetStringInfo();
+                                            Array.Copy(singleStringInfo.Layout.Coordinates, 0, groupStringInfo.Layout.Coordinates,
+                                                groupStringInfo.Config.Strings[part].FirstLedID, groupStringInfo.Config.Strings[part].Length);
                                             rootObject.layout.coords =
-                                                TwinklyObject.Layout.GetCompressedCoords(singleStringInfo.Layout.Coordinates);
+                                                TwinklyObject.Layout.GetCompressedCoords(groupStringInfo.Layout.Coordinates);
                                             rootObject.layout.aspectXY = Convert.ToDouble(singleStringInfo.Layout.AspectXY);
                                             rootObject.layout.aspectXZ = Convert.ToDouble(singleStringInfo.Layout.AspectXZ);
                                         }

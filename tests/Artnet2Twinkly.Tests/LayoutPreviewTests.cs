@@ -454,5 +454,43 @@ namespace Artnet2Twinkly.Tests
                     new[] { (0, 0), (1, 0), (2, 0), (0, 1), (1, 1), (2, 1) }.Select(p => bitmap.GetPixel(p.Item1, p.Item2).ToArgb()));
             }
         }
+
+        [Fact]
+        public void SignedInAStringsRestoredBackupReplacesOnlyItsShareOfTheGroupsCloudLayout()
+        {
+            using (var cloud = CloudTests.Cloud(8798, products: @"[{""name"": ""Tree"", ""devices"": [
+                {""name"": ""Tree_A"", ""mac"": ""02:00:00:00:00:46"", ""ip"": ""127.0.0.46"", ""ledCount"": 20, ""part"": 0},
+                {""name"": ""Tree_B"", ""mac"": ""02:00:00:00:00:47"", ""ip"": ""127.0.0.47"", ""ledCount"": 20, ""part"": 1}]}]"))
+            using (StandIn.Devices("127.0.0.46,name=Tree_A,mac=02:00:00:00:00:46,leds=20,layout=2d", "127.0.0.47,name=Tree_B,mac=02:00:00:00:00:47,leds=20,layout=2d"))
+            {
+                CloudTests.SignIn("Tree");
+                var form = Show(2);
+                string file = Path.Combine(DBFunctions.GetPath(), "Tree_A.json"), path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(StandIn).Assembly.Location), "../../../../../stubs/browser")) + ":" + path);
+                Func<string, IEnumerable<(float, float, float)>> share = name => TwinklyObject.GetStringLayoutForGroupedDevice(name, null).Coordinates.Select(c => (c.X, c.Y, c.Z)).ToArray();
+                try
+                {
+                    var treeB = share("Tree_B");
+                    Select(form, n => n.Name == "Tree_A");
+                    using (new Answers(File(file, "Save"))) Field<RadMenuItem>(form, "mnuBackupLayout").PerformClick();
+                    var backup = JsonConvert.DeserializeObject<Layout>(System.IO.File.ReadAllText(file));
+                    backup.Coordinates = Enumerable.Reverse(backup.Coordinates).ToArray();
+                    System.IO.File.WriteAllText(file, JsonConvert.SerializeObject(backup));
+                    var seen = new List<string>();
+                    using (new Answers(File(file, "Open"), Message(seen))) Field<RadMenuItem>(form, "mnuRestoreLayout").PerformClick();
+                    Assert.True(TestSettings.PumpUntil(() => cloud.Output.Contains("upload:")));
+                    TwinklyObject.MainObject = new TwinklyObject();
+                    Assert.True(TwinklyWebApi.OwnedProducts.PopulateFromWebApi());
+                    Assert.Equal(backup.Coordinates.Select(c => (c.X, c.Y, c.Z)), share("Tree_A"));
+                    Assert.Equal(treeB, share("Tree_B"));
+                    Assert.StartsWith("Upload to Twinkly successful.", Assert.Single(seen));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                    Stop(form);
+                }
+            }
+        }
     }
 }
