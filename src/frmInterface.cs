@@ -351,8 +351,8 @@ namespace Artnet2Twinkly
                     {
                         if (isArtnet)
                         {
-                            _maxUniverseNeeded = (int)Math.Ceiling((double)endChannel / (double)DBFunctions.SettingValues.UniverseLength) - 1 + DBFunctions.SettingValues.StartingUniverse;
-                            _minUniverseNeeded = (int)Math.Ceiling((double)beginChannel / (double)DBFunctions.SettingValues.UniverseLength) - 1 + DBFunctions.SettingValues.StartingUniverse;
+                            _maxUniverseNeeded = (int)Math.Ceiling((double)endChannel / DBFunctions.SettingValues.UniverseLength) - 1 + DBFunctions.SettingValues.StartingUniverse;
+                            _minUniverseNeeded = (int)Math.Ceiling((double)beginChannel / DBFunctions.SettingValues.UniverseLength) - 1 + DBFunctions.SettingValues.StartingUniverse;
                             output += "Universes Needed:  " + _minUniverseNeeded.ToString() + "-" + this._maxUniverseNeeded.ToString() + Environment.NewLine;
                         }
                         output += "Next Available Channel:  " + (endChannel + 1).ToString() + Environment.NewLine;
@@ -420,7 +420,7 @@ namespace Artnet2Twinkly
             }
 
             await Task.WhenAll(tasks);
-            AutoUpdateSavedIPAndMacddresses();
+            AutoUpdateSavedIPAndMacAddresses();
 
             return true;
         }
@@ -452,11 +452,11 @@ namespace Artnet2Twinkly
                     await SingleStringLogin(finishedTask.Result);
                 }
             }
-            AutoUpdateSavedIPAndMacddresses();
+            AutoUpdateSavedIPAndMacAddresses();
             return true;
         }
 
-        private void AutoUpdateSavedIPAndMacddresses()
+        private void AutoUpdateSavedIPAndMacAddresses()
         {
             foreach (var kvp in AllStrings.stringInfo)
             {
@@ -488,12 +488,12 @@ namespace Artnet2Twinkly
                     {
                         if (installation.devices.Length > 1)
                         {
-                            MyTreeNode mtn = new MyTreeNode(installation.name, installation.name, null, Color.DarkGreen, false, false, DeviceType.Group);
+                            MyTreeNode groupNode = new MyTreeNode(installation.name, installation.name, null, Color.DarkGreen, false, false, DeviceType.Group);
                             foreach (var device in installation.devices)
                             {
-                                AddNode(new MyTreeNode(device.device.name, device.device.name, device.device.mac, Color.Gray, true, false, DeviceType.TwinklyString), mtn);
+                                AddNode(new MyTreeNode(device.device.name, device.device.name, device.device.mac, Color.Gray, true, false, DeviceType.TwinklyString), groupNode);
                             }
-                            AddNode(mtn, null);
+                            AddNode(groupNode, null);
                         }
                         else if (installation.devices.Length == 1)
                         {
