@@ -525,7 +525,7 @@ namespace Artnet2Twinkly
 
                         string macAddress = "";
                         int multiplier = 3;
-                        bool isRBGW = false;
+                        bool isRGBW = false;
                         bool found = false;
                         if (rootObject != null)
                         {
@@ -537,7 +537,7 @@ namespace Artnet2Twinkly
                                     if (device.device.ledProfile == "RGBW")
                                     {
                                         multiplier = 4;
-                                        isRBGW = true;
+                                        isRGBW = true;
                                     }
                                     if (device.device.mac == selectedMacAddress)
                                     {
@@ -615,7 +615,7 @@ namespace Artnet2Twinkly
 
                         string macAddress = "";
                         int multiplier = 3;
-                        bool isRBGW = false;
+                        bool isRGBW = false;
                         bool found = false;
                         if (rootObject != null)
                         {
@@ -627,7 +627,7 @@ namespace Artnet2Twinkly
                                     if (device.device.ledProfile == "RGBW")
                                     {
                                         multiplier = 4;
-                                        isRBGW = true;
+                                        isRGBW = true;
                                     }
                                     if (device.device.mac == selectedMacAddress)
                                     {
@@ -684,7 +684,7 @@ namespace Artnet2Twinkly
             bool testMode = Program.GetTestMode();
             bool isGroup = false;
             bool isAGrid = false;
-            bool isSimple = DBFunctions.SettingValues.Protocol == 4;
+            bool isDMX = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.DMX;
             if (e == null)
             {
                 _selectedNode = null;
