@@ -17,7 +17,7 @@ namespace Artnet2Twinkly
         private void btnSaveChannel_Click(object sender, EventArgs e)
         {
             string themeName = ThemeResolutionService.ApplicationThemeName;
-            bool isVixen = DBFunctions.SettingValues.Protocol == 4;
+            bool isDmx = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.DMX;
             Color fontColor = (themeName == "HighContrastBlack" || themeName == "Office2019Dark") ? Color.White : Color.Black;
 
             if (_selectedNode == null)
@@ -34,7 +34,7 @@ namespace Artnet2Twinkly
 
             string stringName = GetSelectedNodeName(true);
 
-            if (Program.GetIsLoggedIn() && _selectedNode?.DeviceType == DeviceType.Group && !isVixen)
+            if (Program.GetIsLoggedIn() && _selectedNode?.DeviceType == DeviceType.Group && !isDmx)
             {
                 var matchingGroupResult = TwinklyObject.GetMatchingRootObjectByName(_selectedNode.Text);
                 int? startChannel = null;
@@ -49,14 +49,14 @@ namespace Artnet2Twinkly
                 }
                 var devices = matchingGroupResult.devices;
 
-                foreach (var t in devices)
+                foreach (var device in devices)
                 {
-                    var macAddress = t?.device?.mac;
+                    var macAddress = device?.device?.mac;
 
-                    var savedGroupInfo = DBFunctions.GetSavedStringInfoByMacAddress(macAddress);
+                    var savedStringInfo = DBFunctions.GetSavedStringInfoByMacAddress(macAddress);
 
                     // New device is not in the correct spot.  We can't add a new device unless its slotted in first so the address gets locked in.
-                    if (savedGroupInfo?.StartChannel == null && startChannel == null)
+                    if (savedStringInfo?.StartChannel == null && startChannel == null)
                     {
                         MessageBox.Show("At least one device in the group is not saved yet.  You must supply a start channel if this is the case.  No changes were made.", "CRITICAL FAIL");
                         return;
@@ -84,7 +84,7 @@ namespace Artnet2Twinkly
                     }
 
                     int? groupChannelsToIncrementBy;
-                    if (DBFunctions.SettingValues.Protocol != 4)
+                    if (DBFunctions.SettingValues.Protocol != (int)PROTOCOL_TYPE.DMX)
                     {
                         groupChannelsToIncrementBy = device?.device?.ledCount * channelCount;
                     }
@@ -126,11 +126,11 @@ namespace Artnet2Twinkly
                 }
 
                 // We don't allow group modification.  So we need to make sure all the strings match the proper colors now.
-                foreach (MyTreeNode t in _selectedNode.Nodes)
+                foreach (MyTreeNode childNode in _selectedNode.Nodes)
                 {
-                    if (t.IsFound)
+                    if (childNode.IsFound)
                     {
-                        t.ForeColor = fontColor;
+                        childNode.ForeColor = fontColor;
                     }
                 }
 
@@ -214,11 +214,9 @@ namespace Artnet2Twinkly
                             newSavedInfo.XZAspectRatio = numAspectRatioXZ.Value;
                             newSavedInfo.MacAddress = foundInfo.Gestalt?.MacAddress;
 
-                            var temp = newSavedInfo;
-
                             UpdateTxtEndChannel();
 
-                            DBFunctions.AddOrUpdate(temp);
+                            DBFunctions.AddOrUpdate(newSavedInfo);
                             if (_selectedNode.IsFound == true)
                             {
                                 AllStrings.InitializeUniverseBytes();
@@ -309,7 +307,7 @@ namespace Artnet2Twinkly
                 return;
             }
 
-            bool isVixenProtocol = DBFunctions.SettingValues.Protocol == 4;
+            bool isDmx = DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.DMX;
 
             int? endChannel = null;
 
@@ -333,15 +331,15 @@ namespace Artnet2Twinkly
                     channel = (int?)numStartChannel.NullableValue;
                 }
 
-                if (isVixenProtocol)
+                if (isDmx)
                 {
-                    // FireAndForget puts all 10 leds at once.  So the end channel should be: start channel + 30 - 1 since every device effectively takes up all 10 leds.
-                    // FireAndForget doesn't allow setting the end LED.  It always just fires and forgets... So it should be: start channel + 10 * 3 - 1.
+                    // DMX puts all 10 leds at once.  So the end channel should be: start channel + 30 - 1 since every device effectively takes up all 10 leds.
+                    // DMX doesn't allow setting the end LED.  It always just fires and forgets... So it should be: start channel + 10 * 3 - 1.
                     int numberOfDevices = _selectedNode.DeviceType == DeviceType.Group ? _selectedNode.Nodes.Count() : 1;
 
-                    int numberOfFireAndForgetChannels = (numberOfDevices * 10);
+                    int numberOfDmxChannels = (numberOfDevices * 10);
 
-                    endChannel = channel + numberOfFireAndForgetChannels-1;
+                    endChannel = channel + numberOfDmxChannels-1;
                 }
                 else
                 {
@@ -351,8 +349,7 @@ namespace Artnet2Twinkly
             else if (_selectedNode.DeviceType == DeviceType.Grid)
             {
                 var gridInfo = DBFunctions.GetSavedGridInfo(_selectedNode.Name);
-                int newEndChannel = gridInfo.StartChannel + (gridInfo.Width * gridInfo.Height * 3) - 1;
-                endChannel = newEndChannel;
+                endChannel = gridInfo.StartChannel + (gridInfo.Width * gridInfo.Height * 3) - 1;
             }
 
             UpdateEndChannelByChannel(endChannel);
@@ -362,11 +359,11 @@ namespace Artnet2Twinkly
         {
             using frmAddDevice frmAddDevice = new frmAddDevice();
 
-            DialogResult ret = frmAddDevice.ShowDialog();
+            DialogResult dialogResult = frmAddDevice.ShowDialog();
 
-            if (ret == DialogResult.Cancel) return;
+            if (dialogResult == DialogResult.Cancel) return;
             
-            if (ret == DialogResult.OK)
+            if (dialogResult == DialogResult.OK)
             {
                 var pressedButton = frmAddDevice.GetPressedButton();
 
