@@ -64,7 +64,7 @@ namespace Artnet2Twinkly
                     return;
                 }
 
-                var str = _selectedNode?.Name;
+                var nodeName = _selectedNode?.Name;
                 var isGroup = _selectedNode.DeviceType == DeviceType.Group;
                 var stringInfo = AllStrings.stringInfo.Where(x => x.Value?.Gestalt.MacAddress == GetSelectedNodeMacAddress(true)).Select(x => x.Value).FirstOrDefault();
                 if (stringInfo == null)
@@ -74,19 +74,18 @@ namespace Artnet2Twinkly
 
                 if (stringInfo == null)
                 {
-                    if (str == null)
+                    if (nodeName == null)
                     {
                         MessageBox.Show("You must select a string with a layout.");
                         return;
                     }
                     if (isGroup)
                     {
-                        var root = TwinklyObject.GetMatchingRootObjectByName(str);
+                        var root = TwinklyObject.GetMatchingRootObjectByName(nodeName);
                         if (root != null)
                         {
                             stringInfo = root.GetStringInfo();
-                            var ls = new LEDString { FirstLedID = 0, Length = root.ledCount };
-                            (tvStrings.SelectedNode as MyTreeNode).LEDString = ls;
+                            (tvStrings.SelectedNode as MyTreeNode).LEDString = new LEDString { FirstLedID = 0, Length = root.ledCount };
                         }
                     }
                     else
@@ -108,20 +107,20 @@ namespace Artnet2Twinkly
                     else if (((RadMenuButtonItem)sender).Name == "btnManualLayoutRange")
                     {
                         var answer = Microsoft.VisualBasic.Interaction.InputBox("Please enter starting light index, a hyphen, then ending light index. Allowed range is 1-" + stringInfo.Gestalt.NumberOfLeds.ToString() + ".", "Enter node range", "0", 0, 0);
-                        var error = true;
+                        var isValid = true;
                         if (answer != "")
                         {
                             var split = answer.Split('-');
                             if (split.Length != 2)
                             {
-                                error = false;
+                                isValid = false;
                             }
                             else
                             {
-                                error = int.TryParse(split[0], out var start);
-                                error &= int.TryParse(split[1], out var end);
-                                error &= start >= 1 && end <= stringInfo.Gestalt.NumberOfLeds;
-                                if (error)
+                                isValid = int.TryParse(split[0], out var start);
+                                isValid &= int.TryParse(split[1], out var end);
+                                isValid &= start >= 1 && end <= stringInfo.Gestalt.NumberOfLeds;
+                                if (isValid)
                                 {
                                     var node = new MyTreeNode();
                                     node.Name = _selectedNode.Name;
@@ -145,7 +144,7 @@ namespace Artnet2Twinkly
                                 }
                             }
                         }
-                        else { error = false; }
+                        else { isValid = false; }
                     }
                     else
                     {
@@ -253,11 +252,11 @@ namespace Artnet2Twinkly
                 var bmp = new Bitmap(state.Width, state.Height);
                 using (Graphics g = Graphics.FromImage(bmp))
                 {
-                    bool isMovieSchedule = state.Protocol == (int)PROTOCOL_TYPE.DMX;
+                    bool isDmx = state.Protocol == (int)PROTOCOL_TYPE.DMX;
                     var isTestMode = state.IsTestMode;
                     decimal scaleFactor = Math.Min(
-                        (decimal)state.Width / new decimal(326),
-                        (decimal)state.Height / new decimal(246)
+                        state.Width / new decimal(326),
+                        state.Height / new decimal(246)
                     );
 
                     Color ledColor = state.IsStreaming ? Color.Gray : Color.White;
@@ -271,7 +270,7 @@ namespace Artnet2Twinkly
 
                     if (state.SelectedNode != null)
                     {
-                        if (isMovieSchedule && state.SelectedNode.DeviceType == DeviceType.TwinklyString)
+                        if (isDmx && state.SelectedNode.DeviceType == DeviceType.TwinklyString)
                         {
                             var si = AllStrings.stringInfo.Where(x => x.Value?.Gestalt?.MacAddress == state.SelectedNode.MacAddress && !string.IsNullOrEmpty(state.SelectedNode.MacAddress)).Select(x => x.Value)?.FirstOrDefault();
                             if (si == null)
@@ -394,7 +393,7 @@ namespace Artnet2Twinkly
                                         isTwinklySquare = TwinklyWebApi.IsTwinklySquare(si.Gestalt.ProductCode);
 
                                         bool showLivePreview = state.LivePreviewEnabled && (state.IsStreaming || isTestMode);
-                                        int pcount = si.Gestalt.BytesPerLed.Value;
+                                        int bytesPerLed = si.Gestalt.BytesPerLed.Value;
                                         var savedInfo = DBFunctions.GetSavedStringInfoByGestalt(si.Gestalt);
                                         int? startChannel = savedInfo?.StartChannel;
                                         int? endChannel = savedInfo?.GetEndChannel();
@@ -426,16 +425,16 @@ namespace Artnet2Twinkly
                                             {
                                                 if (showLivePreview && liveBytes.Length > 0)
                                                 {
-                                                    Span<byte> pixelSpan = liveBytes.AsSpan(j * pcount, pcount);
-                                                    if (pcount == 1)
+                                                    Span<byte> pixelSpan = liveBytes.AsSpan(j * bytesPerLed, bytesPerLed);
+                                                    if (bytesPerLed == 1)
                                                     {
                                                         ledColor = Color.FromArgb(100, pixelSpan[0], pixelSpan[0], pixelSpan[0]);
                                                     }
-                                                    else if (pcount == 3)
+                                                    else if (bytesPerLed == 3)
                                                     {
                                                         ledColor = Color.FromArgb(100, pixelSpan[0], pixelSpan[1], pixelSpan[2]);
                                                     }
-                                                    else if (pcount == 4)
+                                                    else if (bytesPerLed == 4)
                                                     {
                                                         if (pixelSpan[1] == 0 && pixelSpan[2] == 0 && pixelSpan[3] == 0)
                                                         {
@@ -447,7 +446,7 @@ namespace Artnet2Twinkly
 
                                                 if (j >= (si?.Layout?.GetMappedCoordinates().Count ?? 0)) continue;
 
-                                                SolidBrush c = new SolidBrush(ledColor);
+                                                SolidBrush ledBrush = new SolidBrush(ledColor);
                                                 try
                                                 {
                                                     bool gt1 = false;
@@ -458,12 +457,12 @@ namespace Artnet2Twinkly
 
                                                     if (si.Layout != null)
                                                     {
-                                                        int px = (int)(cosTheta * (si.Layout.GetMappedCoordinates()[j].X - 160) - sinTheta * ((double)((decimal)si.Layout.GetMappedCoordinates()[j].Z * state.AspectXZ) - 160) + 160);
-                                                        int pz = (int)(sinTheta * (si.Layout.GetMappedCoordinates()[j].X - 160) + cosTheta * ((double)((decimal)si.Layout.GetMappedCoordinates()[j].Z * state.AspectXZ) - 160) + 160);
+                                                        int px = (int)(cosTheta * (si.Layout.GetMappedCoordinates()[j].X - 160) - sinTheta * ((double)(si.Layout.GetMappedCoordinates()[j].Z * state.AspectXZ) - 160) + 160);
+                                                        int pz = (int)(sinTheta * (si.Layout.GetMappedCoordinates()[j].X - 160) + cosTheta * ((double)(si.Layout.GetMappedCoordinates()[j].Z * state.AspectXZ) - 160) + 160);
 
                                                         drawRect = new Rectangle(
-                                                            (int)((decimal)px * scaleFactor / (gt1 ? aspectXY : 1)),
-                                                            (int)((decimal)si.Layout.GetMappedCoordinates()[j].Y * scaleFactor * (gt1 ? 1 : aspectXY)),
+                                                            (int)(px * scaleFactor / (gt1 ? aspectXY : 1)),
+                                                            (int)(si.Layout.GetMappedCoordinates()[j].Y * scaleFactor * (gt1 ? 1 : aspectXY)),
                                                             (int)(new decimal(6) * scaleFactor),
                                                             (int)(new decimal(6) * scaleFactor)
                                                         );
@@ -481,11 +480,11 @@ namespace Artnet2Twinkly
                                                             {
                                                                 if (isTwinklySquare)
                                                                 {
-                                                                    g.FillRectangle(c, drawRect);
+                                                                    g.FillRectangle(ledBrush, drawRect);
                                                                 }
                                                                 else
                                                                 {
-                                                                    g.FillEllipse(c, drawRect);
+                                                                    g.FillEllipse(ledBrush, drawRect);
                                                                 }
                                                             }
                                                             if (isTwinklySquare)
@@ -501,7 +500,7 @@ namespace Artnet2Twinkly
                                                 }
                                                 finally
                                                 {
-                                                    c.Dispose();
+                                                    ledBrush.Dispose();
                                                 }
                                             }
                                         }
