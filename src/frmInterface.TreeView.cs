@@ -62,7 +62,6 @@ namespace Artnet2Twinkly
         // First this method will search all the nodes in case the string is already in the treeview.
         internal bool AddStringToTreeview(StringInfo singleStringInfo, bool newFound = false)
         {
-            bool output;
             Color textColor = Telerik.WinControls.ThemeResolutionService.ApplicationThemeName == "HighContrastBlack" || Telerik.WinControls.ThemeResolutionService.ApplicationThemeName == "Office2019Dark" ? Color.White : Color.Black;
             MyTreeNode groupNode, parentTreeNode;
             int waitTime;
@@ -252,8 +251,7 @@ namespace Artnet2Twinkly
                 radTreeView_SelectedNodeChanged(tvStrings, new Telerik.WinControls.UI.RadTreeViewEventArgs(_selectedNode));
             }
 
-            output = true;
-            return output;
+            return true;
         }
         public bool getInLayoutEdit()
         {
