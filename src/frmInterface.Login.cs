@@ -41,14 +41,14 @@ namespace Artnet2Twinkly
                 {
                     var lastOctet = Convert.ToInt32(ipAddress.Split('.')[3]);
                     var thirdOctet = Convert.ToInt32(ipAddress.Split('.')[2]);
-                    var hasDbRecord = AllStrings.stringInfo.TryAdd((1000 * thirdOctet + lastOctet), singleStringInfo);
+                    var addedToAllStrings = AllStrings.stringInfo.TryAdd((1000 * thirdOctet + lastOctet), singleStringInfo);
 
-                    var hasSavedEntry = DBFunctions.SavedStringInfos.Where(i => i.MacAddress == singleStringInfo.Gestalt.MacAddress).Any() == false;
+                    var hasNoSavedEntry = DBFunctions.SavedStringInfos.Where(i => i.MacAddress == singleStringInfo.Gestalt.MacAddress).Any() == false;
 
                     if (Program.GetIsLoggedIn())
                     {
-                        var device = TwinklyObject.GetObjectContainingDevice(singleStringInfo.Gestalt.DeviceName, singleStringInfo.Gestalt.MacAddress);
-                        if(DBFunctions.SettingValues.InstallationsFilter.ToList().Contains(device?.installation?.id?.ToString()) || DBFunctions.SettingValues.InstallationsFilter.Length == 0)
+                        var rootObject = TwinklyObject.GetObjectContainingDevice(singleStringInfo.Gestalt.DeviceName, singleStringInfo.Gestalt.MacAddress);
+                        if(DBFunctions.SettingValues.InstallationsFilter.ToList().Contains(rootObject?.installation?.id?.ToString()) || DBFunctions.SettingValues.InstallationsFilter.Length == 0)
                         {
                             var addedtotreeview = false;
 
@@ -56,13 +56,13 @@ namespace Artnet2Twinkly
                             {
                                 if (!addedtotreeview)
                                 {
-                                    addedtotreeview = AddStringToTreeview(singleStringInfo, hasSavedEntry);
+                                    addedtotreeview = AddStringToTreeview(singleStringInfo, hasNoSavedEntry);
                                 }
                             }
                         }
                         else
                         {
-                            if(device == null)
+                            if(rootObject == null)
                             {
                                 MessageBox.Show("Device found that is not known to Twinkly.  It will not appear in the treeview unless you are logged out of their servers.");
                             }
@@ -76,7 +76,7 @@ namespace Artnet2Twinkly
                         {
                             if (!addedtotreeview)
                             {
-                                addedtotreeview = AddStringToTreeview(singleStringInfo, hasSavedEntry);
+                                addedtotreeview = AddStringToTreeview(singleStringInfo, hasNoSavedEntry);
                             }
                         }
                     }
