@@ -282,7 +282,7 @@ namespace Artnet2Twinkly
 
         private List<EditCoordinate> GetLayoutCoordinatesForEditor(List<MappedCoordinate> mappedCoordinates)
         {
-            List<EditCoordinate> list = new List<EditCoordinate>();
+            List<EditCoordinate> editCoordinates = new List<EditCoordinate>();
             for (int i = 0; i < mappedCoordinates.Count; i++)
             {
                 EditCoordinate newCoordinate = new EditCoordinate()
@@ -292,10 +292,10 @@ namespace Artnet2Twinkly
                     Y = (mappedCoordinates[i].Y * _scaling * (_divide ? 1f : _aspectRatioXY)),
                     Z = _is3d ? (mappedCoordinates[i].Z * _scaling) : (1f * _scaling),
                 };
-                list.Add(newCoordinate);
+                editCoordinates.Add(newCoordinate);
 
             }
-            return list;
+            return editCoordinates;
         }
         private void pbLayoutPreview_Click(object sender, EventArgs e)
         {
@@ -459,10 +459,10 @@ namespace Artnet2Twinkly
                         (int)(_indicatorSize * _scaling), (int)(_indicatorSize * _scaling));
                     if (orderedCoords[i].Index == numLightIndex.Value - 1)
                     {
-                        using (Pen p2 = new Pen(selectedColor, 3f))
-                        using (SolidBrush brush2 = new SolidBrush(selectedColor))
+                        using (Pen selectedPen = new Pen(selectedColor, 3f))
+                        using (SolidBrush selectedBrush = new SolidBrush(selectedColor))
                         {
-                            DrawBulb(g, orderedCoords[i], p2, brush2, rect);
+                            DrawBulb(g, orderedCoords[i], selectedPen, selectedBrush, rect);
                         }
                     }
                     else
@@ -639,15 +639,15 @@ namespace Artnet2Twinkly
                         r.device.mac == _singleStringInfo.Gestalt.MacAddress).FirstOrDefault()?.part ?? 0;
 
 
-                    var gestaltStringInfo = twinklyObject.GetStringInfo();
-                    int ledOffset = gestaltStringInfo.Config.Strings[part.Value].FirstLedID;
-                    var gestaltLength = gestaltStringInfo.Config.Strings[part.Value].Length;
-                    for (int i = 0, j = ledOffset; j < ledOffset + gestaltLength; j++)
+                    var objectStringInfo = twinklyObject.GetStringInfo();
+                    int ledOffset = objectStringInfo.Config.Strings[part.Value].FirstLedID;
+                    var partLength = objectStringInfo.Config.Strings[part.Value].Length;
+                    for (int i = 0, j = ledOffset; j < ledOffset + partLength; j++)
                     {
-                        gestaltStringInfo.Layout.Coordinates[j] = _singleStringInfo.Layout.Coordinates[i];
+                        objectStringInfo.Layout.Coordinates[j] = _singleStringInfo.Layout.Coordinates[i];
                         i++;
                     }
-                    twinklyObject.layout.coords = TwinklyObject.Layout.GetCompressedCoords(gestaltStringInfo.Layout.Coordinates);
+                    twinklyObject.layout.coords = TwinklyObject.Layout.GetCompressedCoords(objectStringInfo.Layout.Coordinates);
                     twinklyObject.layout.aspectXY = 1.0 / _aspectRatioXY;
                     twinklyObject.layout.aspectXZ = 1.0 / _aspectRatioXZ;
                 }
@@ -660,22 +660,22 @@ namespace Artnet2Twinkly
                 groupTwinklyObject.layout.aspectXY = 1.0 / _aspectRatioXY;
                 groupTwinklyObject.layout.aspectXZ = 1.0 / _aspectRatioXZ;
 
-                foreach (var camera in groupTwinklyObject.devices)
+                foreach (var groupedDevice in groupTwinklyObject.devices)
                 {
-                    var cameraName = camera.device.name;
-                    StringInfo stringInfo = GetStringInfoByDeviceName(cameraName);
+                    var deviceName = groupedDevice.device.name;
+                    StringInfo stringInfo = GetStringInfoByDeviceName(deviceName);
                     if (stringInfo != null)
                     {
-                        stringInfo.Layout = TwinklyObject.GetStringLayoutForGroupedDevice(cameraName, null);
+                        stringInfo.Layout = TwinklyObject.GetStringLayoutForGroupedDevice(deviceName, null);
                     }
                 }
             }
             pbLayoutPreview.Invalidate();
 
-            StringInfo GetStringInfoByDeviceName(string cameraName)
+            StringInfo GetStringInfoByDeviceName(string deviceName)
             {
                 return AllStrings.stringInfo?.Where((i) =>
-                        i.Value?.Gestalt.DeviceName == cameraName)?.Select(x => x.Value)?.FirstOrDefault(); 
+                        i.Value?.Gestalt.DeviceName == deviceName)?.Select(x => x.Value)?.FirstOrDefault(); 
             }
         }
 
@@ -721,7 +721,7 @@ namespace Artnet2Twinkly
             DialogResult ret = dlgLoadFile.ShowDialog();
             if (ret == DialogResult.OK)
             {
-                List<MappedCoordinate> list = new List<MappedCoordinate>();
+                List<MappedCoordinate> loadedCoordinates = new List<MappedCoordinate>();
                 if (dlgLoadFile.FileName.ToLower().EndsWith("xmodel"))
                 {
                     XmlDocument doc = new XmlDocument() { XmlResolver = null };
@@ -743,7 +743,7 @@ namespace Artnet2Twinkly
                         MessageBox.Show("Error:  Import only works with custom models. CustomModel xml attribute not detected.");
                         return;
                     }
-                    string xml = custom.InnerText.Replace("\n", "");
+                    string customModelData = custom.InnerText.Replace("\n", "");
 
                     int totalX = Convert.ToInt16(attribs["parm1"].Value);
                     int totalY = Convert.ToInt16(attribs["parm2"].Value);
@@ -756,7 +756,7 @@ namespace Artnet2Twinkly
 
                     int importedCount = 0;
                     int lowestId = 50000;
-                    string[] layers = xml.Split('|');
+                    string[] layers = customModelData.Split('|');
                     for (int i = 0; i < layers.Length; i++)
                     {
                         int currentlayerZindex = 0;
@@ -766,8 +766,8 @@ namespace Artnet2Twinkly
                         }
                         else
                         {
-                            int WIDTH = (int)(320 / layers.Length);
-                            currentlayerZindex = i * WIDTH;
+                            int layerSpacing = (int)(320 / layers.Length);
+                            currentlayerZindex = i * layerSpacing;
                         }
                         string[][] layer = layers[i].Split(';').Select(x => x.Split(',')).ToArray();
 
@@ -781,9 +781,9 @@ namespace Artnet2Twinkly
                         if (localTop == 0 && localBottom == 50000)
                             continue;
 
-                        float minScale = 320.0f / totalX;
-                        float maxScale = 240.0f / totalY;
-                        float uniformScale = Math.Min(minScale, maxScale);
+                        float scaleX = 320.0f / totalX;
+                        float scaleY = 240.0f / totalY;
+                        float uniformScale = Math.Min(scaleX, scaleY);
 
                         string checkString = null;
                         for (int j = 0; j < layer.Length; j++)
@@ -796,7 +796,7 @@ namespace Artnet2Twinkly
                                     int checkInt = int.Parse(checkString) + _ledString.FirstLedID;
                                     if (checkInt > _ledString.FirstLedID && checkInt <= _ledString.FirstLedID + _ledString.Length)
                                     {
-                                        list.Add(new MappedCoordinate()
+                                        loadedCoordinates.Add(new MappedCoordinate()
                                         {
                                             Index = checkInt - 1,
                                             X = (int)(k * uniformScale),
@@ -809,7 +809,7 @@ namespace Artnet2Twinkly
                         }
 
                     }
-                    list = list.OrderBy(x => x.Index).ToList();
+                    loadedCoordinates = loadedCoordinates.OrderBy(x => x.Index).ToList();
                     int desiredOffset = 0;
                     int maximumStartingOffset = _ledString.Length - importedCount;
                     if (importedCount != _ledString.Length)
@@ -828,13 +828,13 @@ namespace Artnet2Twinkly
                             }
                             else
                             {
-                                var ret2 = MessageBox.Show("The xmodel pixel count is smaller than the string length.  Do you wish to import it at an offset location?", "Node size smaller than expected.", MessageBoxButtons.YesNoCancel);
-                                if (ret2 == DialogResult.Cancel)
+                                var offsetAnswer = MessageBox.Show("The xmodel pixel count is smaller than the string length.  Do you wish to import it at an offset location?", "Node size smaller than expected.", MessageBoxButtons.YesNoCancel);
+                                if (offsetAnswer == DialogResult.Cancel)
                                 {
                                     return;
                                 }
 
-                                if (ret2 == DialogResult.Yes)
+                                if (offsetAnswer == DialogResult.Yes)
                                 {
                                     var userInput = Interaction.InputBox($"Please enter starting light index. Allowed range is 0-{maximumStartingOffset}.", "Enter input offset", "0", 0, 0);
                                     if(userInput != "")
@@ -858,13 +858,13 @@ namespace Artnet2Twinkly
                         }
                     }
 
-                    if (list.GroupBy(x => x.Index).Any(g => g.Count() > 1))
+                    if (loadedCoordinates.GroupBy(x => x.Index).Any(g => g.Count() > 1))
                     {
                         Program.GetUserAttention(Handle);
                         MessageBox.Show("Import failed.  Malformed model.  It contains duplicate node numbers.");
                         return;
                     }
-                    if (list.Max(x => x.Index) > (_ledString.FirstLedID + _ledString.Length - 1) || list.Min(x => x.Index) != _ledString.FirstLedID)
+                    if (loadedCoordinates.Max(x => x.Index) > (_ledString.FirstLedID + _ledString.Length - 1) || loadedCoordinates.Min(x => x.Index) != _ledString.FirstLedID)
                     {
                         Program.GetUserAttention(Handle);
                         MessageBox.Show("Import failed.  Malformed model.  Verify your sequence starts at 1 and doesn't skip any numbers.");
@@ -872,7 +872,7 @@ namespace Artnet2Twinkly
                     }
                     if (desiredOffset != 0)
                     {
-                        foreach (var mapped in list)
+                        foreach (var mapped in loadedCoordinates)
                         {
                             mapped.Index += desiredOffset;
                         }
@@ -892,7 +892,7 @@ namespace Artnet2Twinkly
                         _previewLedCoords[i].Selected = false;
                     }
 
-                    foreach (var mapped in list)
+                    foreach (var mapped in loadedCoordinates)
                     {
                         for (int i = 0; i < _previewLedCoordsLength; i++)
                         {
@@ -924,9 +924,9 @@ namespace Artnet2Twinkly
                                 layout.ComputeMappedCoordinates(true);
                                 foreach (var mapped in layout.GetMappedCoordinates())
                                 {
-                                    if (!list.Where(m => m.Index == mapped.Index + _ledString.FirstLedID).Any())
+                                    if (!loadedCoordinates.Where(m => m.Index == mapped.Index + _ledString.FirstLedID).Any())
                                     {
-                                        list.Add(new MappedCoordinate()
+                                        loadedCoordinates.Add(new MappedCoordinate()
                                         { 
                                             Index = mapped.Index,
                                             X = mapped.X,
@@ -935,7 +935,7 @@ namespace Artnet2Twinkly
                                         });
                                     }
                                 }
-                                setPreviewLedCoords(GetLayoutCoordinatesForEditor(list));
+                                setPreviewLedCoords(GetLayoutCoordinatesForEditor(loadedCoordinates));
                                 foreach (var newLayoutCoordinate in _previewLedCoords)
                                 {
                                     newLayoutCoordinate.Selected = true;
@@ -1283,9 +1283,9 @@ namespace Artnet2Twinkly
         {
             var selectedCoordinate = _previewLedCoords[(int)numLightIndex.Value - 1];
             var newSelectedState = selectedCoordinate.Selected = !selectedCoordinate.Selected;
-            foreach (EditCoordinate selectedCoordinate2 in _previewLedCoords)
+            foreach (EditCoordinate coordinate in _previewLedCoords)
             {
-                selectedCoordinate2.Selected = newSelectedState;
+                coordinate.Selected = newSelectedState;
             }
             AppendUndoRecord();
             pbLayoutPreview.Invalidate();
@@ -1685,19 +1685,19 @@ namespace Artnet2Twinkly
         {
            if (range != "")
            {
-                foreach (EditCoordinate newSelectedCoordinate in _previewLedCoords)
+                foreach (EditCoordinate coordinate in _previewLedCoords)
                 {
-                    newSelectedCoordinate.Selected = false;
+                    coordinate.Selected = false;
                 }
                 _manualSelection = range;
                 var split = _manualSelection.Split(',');
-                foreach (string dock in split)
+                foreach (string rangePart in split)
                 {
-                    if (dock.Contains("-"))
+                    if (rangePart.Contains("-"))
                     {
-                        string[] start = dock.Split('-');
-                        int.TryParse(start[0], out var a);
-                        int.TryParse(start[1], out var b);
+                        string[] bounds = rangePart.Split('-');
+                        int.TryParse(bounds[0], out var a);
+                        int.TryParse(bounds[1], out var b);
                         if (b > 0 && a > 0 && b <= _previewLedCoordsLength+1 && a <= _previewLedCoordsLength+1)
                         {
                             if (b < a)
@@ -1717,7 +1717,7 @@ namespace Artnet2Twinkly
                     }
                     else
                     {
-                        int.TryParse(dock, out var a);
+                        int.TryParse(rangePart, out var a);
                         if (a>0 && a <= _previewLedCoordsLength+1)
                         {
                             if (a <= _previewLedCoordsLength)
