@@ -620,9 +620,9 @@ namespace Artnet2Twinkly
                 float y = (int)(_previewLedCoords[i].Y/_scaling / (_divide ? 1d : _aspectRatioXY));
                 float z = (int)(_previewLedCoords[i].Z/_scaling / _aspectRatioXZ);
 
-                x = (float)x / 160 - 1;
-                y = (float)(240 - y) / 240;
-                z = (float)(160 - z) / 160; // inverse of Layout's mapped Z = (1 - z) * 160 (320 - z added 1 to every committed z)
+                x = x / 160 - 1;
+                y = (240 - y) / 240;
+                z = (160 - z) / 160; // inverse of Layout's mapped Z = (1 - z) * 160 (320 - z added 1 to every committed z)
                 _singleStringInfo.Layout.Coordinates[i].X = x;
                 _singleStringInfo.Layout.Coordinates[i].Y = y;
                 _singleStringInfo.Layout.Coordinates[i].Z = z;
@@ -766,7 +766,7 @@ namespace Artnet2Twinkly
                         }
                         else
                         {
-                            int layerSpacing = (int)(320 / layers.Length);
+                            int layerSpacing = 320 / layers.Length;
                             currentlayerZindex = i * layerSpacing;
                         }
                         string[][] layer = layers[i].Split(';').Select(x => x.Split(',')).ToArray();
@@ -1113,7 +1113,7 @@ namespace Artnet2Twinkly
             var end = selected.Select(x => x.X).Max();
             var count = selected.Count()-1;
             var diff = end - start;
-            var space = (float)diff / count;
+            var space = diff / count;
             for (int i = 1; i < selected.Count(); i++)
             {
                 selected[i].X = start + (int)(space * i);
@@ -1145,7 +1145,7 @@ namespace Artnet2Twinkly
             var end = selected.Select(x => x.Y).Max();
             var count = selected.Count()-1;
             var diff = end - start;
-            float space = (float)diff / count;
+            float space = diff / count;
             for (int i = 1; i < selected.Count(); i++)
             {
                 selected[i].Y = start + (int)(space * i);
@@ -1448,8 +1448,8 @@ namespace Artnet2Twinkly
             var diffx = endx - startx;
             var diffy = endy - starty;
 
-            float spacex = (float)diffx / count;
-            float spacey = (float)diffy / count;
+            float spacex = diffx / count;
+            float spacey = diffy / count;
             for (int i = 1; i < allSelected.Count(); i++)
             {
                 allSelected[i].X = startx + (int)(spacex * i);
