@@ -239,7 +239,7 @@ namespace Artnet2Twinkly
 
                     HttpListenerRequest req = ctx.Request;
                     var RawUrl = req.RawUrl;
-                    string x = req.Url.ToString();
+                    string requestUrl = req.Url.ToString();
                     bool fromDashboard = req.HttpMethod == "POST" && (req.Headers["Origin"] == null || req.Headers["Origin"] == req.Url.GetLeftPart(UriPartial.Authority)); // a form post from this page, or from no page (curl)
 
                     if (RawUrl == "/xled/v1/led/layout/full")
@@ -263,9 +263,9 @@ namespace Artnet2Twinkly
                         isJson = true;
                         pageData = "{\"code\":1000}";
                     }
-                    else if (x.Contains("code="))
+                    else if (requestUrl.Contains("code="))
                     {
-                        string code = x.Split('=')[1];
+                        string code = requestUrl.Split('=')[1];
 
                         await TwinklyWebApi.SetCode(code);
 
@@ -283,7 +283,7 @@ namespace Artnet2Twinkly
 
                         restart = true;
                     }
-                    else if (x.ToLower().Contains("authentication") && x.ToLower().Contains("failed"))
+                    else if (requestUrl.ToLower().Contains("authentication") && requestUrl.ToLower().Contains("failed"))
                     {
                         pageData = "<html><head><meta name='color-scheme' content='light dark'></head><body><pre style='word-wrap: break-word; white-space: pre-wrap;'>Error: Authentication failed</pre></body></html>";
                     }
@@ -293,35 +293,35 @@ namespace Artnet2Twinkly
                         {
                             // a link, or a post from another site's page, changes nothing: it gets the page
                         }
-                        else if (x.ToLower().Contains("restart"))
+                        else if (requestUrl.ToLower().Contains("restart"))
                         {
                             restart = true;
                         }
-                        else if (x.ToLower().Contains("off"))
+                        else if (requestUrl.ToLower().Contains("off"))
                         {
                             SetModeFromWeb("off");
                         }
-                        else if (x.ToLower().Contains("color"))
+                        else if (requestUrl.ToLower().Contains("color"))
                         {
                             SetModeFromWeb("color"); 
                         }
-                        else if (x.ToLower().Contains("effect"))
+                        else if (requestUrl.ToLower().Contains("effect"))
                         {
                             SetModeFromWeb("effect"); 
                         }
-                        else if (x.ToLower().Contains("movie"))
+                        else if (requestUrl.ToLower().Contains("movie"))
                         {
                             SetModeFromWeb("movie");
                         }
-                        else if (x.ToLower().Contains("playlist"))
+                        else if (requestUrl.ToLower().Contains("playlist"))
                         {
                             SetModeFromWeb("playlist");
                         }
-                        else if (x.ToLower().Contains("streaming"))
+                        else if (requestUrl.ToLower().Contains("streaming"))
                         {
                             SetModeFromWeb("rt"); 
                         }
-                        else if (x.ToLower().Contains("selectdevice"))
+                        else if (requestUrl.ToLower().Contains("selectdevice"))
                         {
                             closeFrmEditLayoutIfOpen();
                             using (StreamReader reader = new StreamReader(req.InputStream, req.ContentEncoding))
@@ -336,7 +336,7 @@ namespace Artnet2Twinkly
                                 Console.WriteLine("Received form data: " + formData);
                             }
                         }
-                        else if (x.ToLower().Contains("testmode"))
+                        else if (requestUrl.ToLower().Contains("testmode"))
                         {
                             closeFrmEditLayoutIfOpen();
                             if (frmInterface.InvokeRequired)
@@ -348,7 +348,7 @@ namespace Artnet2Twinkly
                                 ((frmInterface)frmInterface).btnTest_Click(null, null);
                             }
                         }
-                        else if (x.ToLower().Contains("liveselection"))
+                        else if (requestUrl.ToLower().Contains("liveselection"))
                         {
                             if (!((frmInterface)frmInterface).getInLayoutEdit())
                             {
@@ -501,14 +501,14 @@ namespace Artnet2Twinkly
 
         public static void GetUserAttention(nint handle)
         {
-            var test = new FLASHWINFO();
-            test.cbSize = Convert.ToUInt32(Marshal.SizeOf(typeof(FLASHWINFO)));
-            test.hwnd = handle;
-            test.dwFlags = 0xF;
-            test.uCount = uint.MaxValue;
+            var flashInfo = new FLASHWINFO();
+            flashInfo.cbSize = Convert.ToUInt32(Marshal.SizeOf(typeof(FLASHWINFO)));
+            flashInfo.hwnd = handle;
+            flashInfo.dwFlags = 0xF;
+            flashInfo.uCount = uint.MaxValue;
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
-                FlashWindowEx(ref test);
+                FlashWindowEx(ref flashInfo);
             }
         }
 
