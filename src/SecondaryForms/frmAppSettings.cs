@@ -126,8 +126,8 @@ namespace Artnet2Twinkly
                     $"<html>Web Server is <span style=\"color: #00ff00\">Enabled</span><br/> at " + Program.GetUrl() + "</html>";
             }
 
-            var i = TwinklyObject.GetInstallations();
-            foreach (var item in i)
+            var installations = TwinklyObject.GetInstallations();
+            foreach (var item in installations)
             {
                 lvInstallations.Items.Add(new Telerik.WinControls.UI.ListViewDataItem() { Key = item.id, Text = item.id.ToString() + "-" + item.name });
                 var listitem = lvInstallations.Items.Where(x => (int?)x.Key == item.id).First();
@@ -190,10 +190,10 @@ namespace Artnet2Twinkly
 
         private void Theme_Click(object sender, EventArgs e)
         {
-            var s = ((RadMenuButtonItem)sender).Text;
+            var themeName = ((RadMenuButtonItem)sender).Text;
 
-            rddbThemePicker.Text = s;
-            Telerik.WinControls.ThemeResolutionService.ApplicationThemeName = s.Replace(" ", "");
+            rddbThemePicker.Text = themeName;
+            Telerik.WinControls.ThemeResolutionService.ApplicationThemeName = themeName.Replace(" ", "");
         }
 
         private void btnEnableWebServer_Click(object sender, EventArgs e)
@@ -230,17 +230,17 @@ namespace Artnet2Twinkly
                 var serializedObject =  Newtonsoft.Json.JsonConvert.SerializeObject(settings);
 
                 byte[] data = Encoding.UTF8.GetBytes(serializedObject);
-                using (MemoryStream mso = new MemoryStream(data))
+                using (MemoryStream jsonStream = new MemoryStream(data))
                 {
-                    using (MemoryStream msi = new MemoryStream())
+                    using (MemoryStream compressedStream = new MemoryStream())
                     {
-                        using (System.IO.Compression.GZipStream gs = new System.IO.Compression.GZipStream(msi, System.IO.Compression.CompressionMode.Compress))
+                        using (System.IO.Compression.GZipStream gs = new System.IO.Compression.GZipStream(compressedStream, System.IO.Compression.CompressionMode.Compress))
                         {
-                            mso.CopyTo(gs);
+                            jsonStream.CopyTo(gs);
                         }
 
-                        var final = Convert.ToBase64String(msi.ToArray());
-                        System.IO.File.WriteAllText(saveFileDialog.FileName, final);
+                        var backupText = Convert.ToBase64String(compressedStream.ToArray());
+                        System.IO.File.WriteAllText(saveFileDialog.FileName, backupText);
                     }
                 }
 
@@ -257,21 +257,21 @@ namespace Artnet2Twinkly
             var dialogResult = loadFileDialog.ShowDialog(this);
             if (dialogResult == DialogResult.OK)
             {
-                string r = System.IO.File.ReadAllText(loadFileDialog.FileName);
+                string backupText = System.IO.File.ReadAllText(loadFileDialog.FileName);
 
                 try
                 {
-                    byte[] raw = Convert.FromBase64String(r);
-                    using (MemoryStream mso = new MemoryStream(raw))
+                    byte[] raw = Convert.FromBase64String(backupText);
+                    using (MemoryStream compressedStream = new MemoryStream(raw))
                     {
-                        using (System.IO.Compression.GZipStream gs = new System.IO.Compression.GZipStream(mso, System.IO.Compression.CompressionMode.Decompress))
+                        using (System.IO.Compression.GZipStream gs = new System.IO.Compression.GZipStream(compressedStream, System.IO.Compression.CompressionMode.Decompress))
                         {
-                            using (MemoryStream ms = new MemoryStream())
+                            using (MemoryStream jsonStream = new MemoryStream())
                             {
-                                gs.CopyTo(ms);
-                                var unziped = ms.ToArray();
-                                var str = Encoding.UTF8.GetString(unziped);
-                                var settings = Newtonsoft.Json.JsonConvert.DeserializeObject<DBFunctions.SavedSettingsAll>(str);
+                                gs.CopyTo(jsonStream);
+                                var unziped = jsonStream.ToArray();
+                                var json = Encoding.UTF8.GetString(unziped);
+                                var settings = Newtonsoft.Json.JsonConvert.DeserializeObject<DBFunctions.SavedSettingsAll>(json);
                                 DBFunctions.SaveToDisk(settings.SettingValues);
                                 DBFunctions.SaveToDisk(settings.SavedGridInfos);
                                 DBFunctions.SaveToDisk(settings.SavedStringInfos);
