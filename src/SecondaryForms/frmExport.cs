@@ -159,16 +159,16 @@ namespace Artnet2Twinkly
                         }
 
                         // 3d checks
-                        bool only2d = _is3d;
+                        bool export3d = _is3d;
                         int zLayers = 1;
                         if (chkForce2d.Checked || magicq || wled || lor)
                         {
                             // if we're not supporting z, default down to 2d
-                            only2d = false;
+                            export3d = false;
                         }
 
                         // advanced 2d export where the number of z layers can be selected.
-                        if (only2d || chkAdvanced2dExport.Checked)
+                        if (export3d || chkAdvanced2dExport.Checked)
                         {
                             zLayers = Convert.ToInt32(numZLayers.Value);
                         }
@@ -213,16 +213,16 @@ namespace Artnet2Twinkly
                         }
 
                         // scale up to fit inside 1 + 1 for all to fit.
-                        var temp = coordinates.ToArray();
-                        for (int i = 0; i < temp.Length; i++)
+                        var points = coordinates.ToArray();
+                        for (int i = 0; i < points.Length; i++)
                         {
-                            temp[i].X += 1;
-                            temp[i].Y = (1 - temp[i].Y);
-                            temp[i].Z = zLayers == 1 ? 1 : (int)((temp[i].Z + 1) / 2 * (zLayers - 1) + 1);
-                            if (!only2d && chkAdvanced2dExport.Checked)
+                            points[i].X += 1;
+                            points[i].Y = (1 - points[i].Y);
+                            points[i].Z = zLayers == 1 ? 1 : (int)((points[i].Z + 1) / 2 * (zLayers - 1) + 1);
+                            if (!export3d && chkAdvanced2dExport.Checked)
                             {
                                 // override the z-layers in advanced 2d mode
-                                temp[i].Z = (int)(i % numZLayers.Value + 1);
+                                points[i].Z = (int)(i % numZLayers.Value + 1);
                             }
                         }
 
@@ -230,23 +230,23 @@ namespace Artnet2Twinkly
                         float smallest = 99f;
                         for (int z = 1; z <= zLayers; z++)
                         {
-                            var temp2 = temp.Where(x => x.Z == z).ToArray();
-                            for (int i = 0; i < temp2.Length - 1; i++)
+                            var layerPoints = points.Where(x => x.Z == z).ToArray();
+                            for (int i = 0; i < layerPoints.Length - 1; i++)
                             {
-                                var coord = new Vector2(temp2[i].X, temp2[i].Y);
-                                for (int j = i + 1; j < temp2.Length; j++)
+                                var coord = new Vector2(layerPoints[i].X, layerPoints[i].Y);
+                                for (int j = i + 1; j < layerPoints.Length; j++)
                                 {
-                                    var distance = Vector2.Distance(coord, new Vector2(temp2[j].X, temp2[j].Y));
+                                    var distance = Vector2.Distance(coord, new Vector2(layerPoints[j].X, layerPoints[j].Y));
                                     if (distance > 0 && distance < smallest) smallest = distance;
                                 }
                             }
                         }
 
                         var scaler = ((chkCompressHugeLayouts.Checked ? 0.5f : 1.0f) / smallest);
-                        for (int i = 0; i < temp.Length; i++)
+                        for (int i = 0; i < points.Length; i++)
                         {
-                            temp[i].X *= scaler;
-                            temp[i].Y *= scaler;
+                            points[i].X *= scaler;
+                            points[i].Y *= scaler;
                         }
 
                         // Create a list of points in the proper coordinate system, along with wouldntfit.
@@ -254,9 +254,9 @@ namespace Artnet2Twinkly
                         var wouldntFit = new List<MappedCoordinate>();
                         for (int p = 0; p < _chunkedLedString.Length; p++)
                         {
-                            int xCoord = (int)Math.Round(temp[p].X);
-                            int yCoord = (int)Math.Round(temp[p].Y);
-                            int zLayer = (int)Math.Round(temp[p].Z);
+                            int xCoord = (int)Math.Round(points[p].X);
+                            int yCoord = (int)Math.Round(points[p].Y);
+                            int zLayer = (int)Math.Round(points[p].Z);
                             if (mappedCoords.Where(x => x.X == xCoord && x.Y == yCoord && x.Z == zLayer).Any())
                             {
                                 // Then we can't place it here... move to the "wouldntfit" area on the bottom of the grid.
@@ -438,14 +438,14 @@ namespace Artnet2Twinkly
                                 // set up header.
                                 var macAddress = _singleStringInfo?.Gestalt?.MacAddress ?? "";
                                 var savedStringInfo = DBFunctions.GetSavedStringInfoByMacAddress(macAddress);
-                                var bytesPerchannel = (int)_singleStringInfo.Gestalt.BytesPerLed;
+                                var bytesPerLed = (int)_singleStringInfo.Gestalt.BytesPerLed;
                                 if(savedStringInfo!=null && savedStringInfo.StartChannel>0)
                                 {
                                     var dmxChannelsUsed = (int)(_singleStringInfo.Gestalt.BytesPerLed * _chunkedLedString.Length);
 
-                                    var start_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel) - 1) / universeSize + 1;
-                                    var start_ch_within_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel) - 1) % universeSize + 1;
-                                    var end_ch_within_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerchannel) + dmxChannelsUsed - 2) % universeSize + 1;
+                                    var start_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerLed) - 1) / universeSize + 1;
+                                    var start_ch_within_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerLed) - 1) % universeSize + 1;
+                                    var end_ch_within_universe_num = (savedStringInfo.StartChannel + (_chunkedLedString.FirstLedID * bytesPerLed) + dmxChannelsUsed - 2) % universeSize + 1;
                                     lpepropSlotsPerPixelString =$"Regular,{start_universe_num},{start_ch_within_universe_num},{end_ch_within_universe_num},{dmxChannelsUsed - end_ch_within_universe_num},";
                                 }
                                 sb.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>"+Environment.NewLine);
@@ -464,19 +464,19 @@ namespace Artnet2Twinkly
                                     {
                                         if (xlights)
                                         {
-                                            sb.Append(new string(',', (int)realX - 1) + ";"+Environment.NewLine);
+                                            sb.Append(new string(',', realX - 1) + ";"+Environment.NewLine);
                                         }
                                         else if(magicq)
                                         {
-                                            sb.Append(string.Join(",", Enumerable.Repeat("0", (int)realX)) + Environment.NewLine);
+                                            sb.Append(string.Join(",", Enumerable.Repeat("0", realX)) + Environment.NewLine);
                                         }
                                         else if(wled)
                                         {
-                                            sb.Append(string.Join(",", Enumerable.Repeat("-1", (int)realX)) + "," + Environment.NewLine);
+                                            sb.Append(string.Join(",", Enumerable.Repeat("-1", realX)) + "," + Environment.NewLine);
                                         }
                                         else if(lor)
                                         {
-                                            sb.Append(string.Join(",", Enumerable.Repeat("0", (int)realX))+";"+Environment.NewLine);
+                                            sb.Append(string.Join(",", Enumerable.Repeat("0", realX))+";"+Environment.NewLine);
                                         }
                                     }
                                     else
@@ -484,9 +484,9 @@ namespace Artnet2Twinkly
                                         var firstInRow = true;
                                         var last = -1;
                                         var idx = 0;
-                                        foreach (var key in mappedCoords.Where(b => b.Y == y && ( b.Z == z || zLayers == 1)).OrderBy(i => i.X).ToList())
+                                        foreach (var mappedCoord in mappedCoords.Where(b => b.Y == y && ( b.Z == z || zLayers == 1)).OrderBy(i => i.X).ToList())
                                         {
-                                            idx = key.X - (int)minMappedX;
+                                            idx = mappedCoord.X - minMappedX;
                                             if (xlights | magicq | wled | lor)
                                             {
                                                 if (!firstInRow && !(idx - 1 == last))
@@ -500,11 +500,11 @@ namespace Artnet2Twinkly
                                                     // This is the first LED in the row... just output the LED index
                                                     if(lor)
                                                     {
-                                                        sb.Append(ConvertToLightORamaChannel(key.Index));
+                                                        sb.Append(ConvertToLightORamaChannel(mappedCoord.Index));
                                                     }
                                                     else
                                                     {
-                                                        sb.Append(wled ? key.Index - 1 : key.Index);
+                                                        sb.Append(wled ? mappedCoord.Index - 1 : mappedCoord.Index);
                                                     }
                                                 }
                                                 else
@@ -527,24 +527,24 @@ namespace Artnet2Twinkly
                                                     sb.Append(string.Join(",", Enumerable.Repeat(skip, numSkips)).Replace(" ", "") + ",");
                                                     if(lor)
                                                     {
-                                                        sb.Append(ConvertToLightORamaChannel(key.Index));
+                                                        sb.Append(ConvertToLightORamaChannel(mappedCoord.Index));
                                                     }
                                                     else
                                                     {
-                                                        sb.Append(wled ? key.Index - 1 : key.Index).ToString();
+                                                        sb.Append(wled ? mappedCoord.Index - 1 : mappedCoord.Index).ToString();
                                                     }
                                                 }
                                             }
                                             last = idx;
                                         }
 
-                                        if (xlights && idx != (int)realX - 1)
+                                        if (xlights && idx != realX - 1)
                                         {
-                                            sb.Append(new string(',', (int)realX - idx - 1));
+                                            sb.Append(new string(',', realX - idx - 1));
                                         }
-                                        else if (magicq | wled | lor && idx != (int)realX - 1)
+                                        else if (magicq | wled | lor && idx != realX - 1)
                                         {
-                                            sb.Append("," + string.Join(",", Enumerable.Repeat(magicq | lor ? "0" : "-1", (int)realX - idx - 1)));
+                                            sb.Append("," + string.Join(",", Enumerable.Repeat(magicq | lor ? "0" : "-1", realX - idx - 1)));
                                         }
                                         if (xlights | lor) { sb.Append(";" + Environment.NewLine); }
                                         else if (magicq | wled) { sb.Append((wled ? "," : "") + Environment.NewLine); };
@@ -735,24 +735,24 @@ namespace Artnet2Twinkly
 
         }
 
-        private void setControlValues(int i)
+        private void setControlValues(int permutation)
         {
-            if(i == 1)
+            if(permutation == 1)
             {
                 chkAdvanced2dExport.Checked = false;
                 chkForce2d.Checked = false;
                 chkSplitHugeModels.Checked = false;
                 numZLayers.Value = 1;
             }
-            else if(i <= 16)
+            else if(permutation <= 16)
             {
                 chkAdvanced2dExport.Checked = true;
-                numZLayers.Value = i;
+                numZLayers.Value = permutation;
             }
-            else if (i <= 31 && _is3d)
+            else if (permutation <= 31 && _is3d)
             {
                 chkForce2d.Checked=true;
-                numZLayers.Value = i-15;
+                numZLayers.Value = permutation-15;
             }
         }
 
