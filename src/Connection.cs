@@ -35,14 +35,14 @@ namespace Artnet2Twinkly
                 {
                     using (var client = new HttpClient())
                     {
-                        using (HttpResponseMessage stream = await client.GetAsync("https://versioncheck.example/post/artnet2twinkly-latest-version?time=" + DateTime.UtcNow.ToLongDateString()))
+                        using (HttpResponseMessage result = await client.GetAsync("https://versioncheck.example/post/artnet2twinkly-latest-version?time=" + DateTime.UtcNow.ToLongDateString()))
                         {
-                            string ms = await stream.Content.ReadAsStringAsync();
+                            string response = await result.Content.ReadAsStringAsync();
                             Regex regex = new Regex(@"&lt;ver&gt;(.*)&lt;/ver&gt;");
-                            string newver = regex.Match(ms).Groups[1].ToString();
+                            string newver = regex.Match(response).Groups[1].ToString();
 
                             regex = new Regex(@"&lt;update&gt;(.*)&lt;/update&gt;");
-                            string description = regex.Match(ms).Groups[1].ToString();
+                            string description = regex.Match(response).Groups[1].ToString();
 
                             form.SetLatestVersion(newver);
                             if (newver != version && newver != DBFunctions.SettingValues.IgnoreVersion)
@@ -312,8 +312,8 @@ namespace Artnet2Twinkly
                     HttpResponseMessage result = await client.GetAsync(endPoint);
                     if (result.IsSuccessStatusCode)
                     {
-                        var ms = await result.Content.ReadAsStringAsync();
-                        var jObject = Newtonsoft.Json.Linq.JObject.Parse(ms);
+                        var response = await result.Content.ReadAsStringAsync();
+                        var jObject = Newtonsoft.Json.Linq.JObject.Parse(response);
 
                         return (jObject["mac"]).ToString();
                     }
@@ -466,7 +466,7 @@ namespace Artnet2Twinkly
         public static async Task<bool> ValidateOAuth(StringInfo stringInfo)
         {
             var mode = await (GetMode(stringInfo));
-            var result = !string.IsNullOrEmpty(mode) && mode != "Invalid Token";
+            var result = !string.IsNullOrEmpty(mode) && mode != Mode.InvalidToken;
             DBFunctions.AddInitializationLogEntry("ValidateOauth: " + stringInfo.OAuth.IPAddress, result.ToString());
 
             return result;
@@ -676,8 +676,8 @@ namespace Artnet2Twinkly
             string body = "{\"mode\":\"enabled\",\"type\":\"A\",\"value\":" + brightness + "}";
             try
             {
-                HttpContent c = new StringContent(body, Encoding.UTF8, "application/json");
-                HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, c);
+                HttpContent content = new StringContent(body, Encoding.UTF8, "application/json");
+                HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, content);
                 if (result.IsSuccessStatusCode)
                 {
                     return true;
@@ -698,8 +698,8 @@ namespace Artnet2Twinkly
             string body = "{\"group\":{\"mode\":\"slave\",\"uid\":\"" + groupName + "\",\"compat_mode\":0}}";
             try
             {
-                HttpContent c = new StringContent(body, Encoding.UTF8, "application/json");
-                HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, c);
+                HttpContent content = new StringContent(body, Encoding.UTF8, "application/json");
+                HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, content);
                 if (result.IsSuccessStatusCode)
                 {
                     return true;
@@ -720,8 +720,8 @@ namespace Artnet2Twinkly
             string body = "{ \"time_now\":" + now.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"time_on\":" + (int)startTime + ",\"time_off\":" + (int)endTime + ",\"tz\":\"CST6CDT,M3.2.0,M11.1.0\"}";
             try
             {
-                HttpContent c = new StringContent(body, Encoding.UTF8, "application/json");
-                HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, c);
+                HttpContent content = new StringContent(body, Encoding.UTF8, "application/json");
+                HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, content);
                 if (result.IsSuccessStatusCode)
                 {
                     return true;
@@ -742,8 +742,8 @@ namespace Artnet2Twinkly
             string body = "{ \"strings\":[{ \"first_led_id\":0,\"length\":" + newLength + "}]}";
             try
             {
-                HttpContent c = new StringContent(body, Encoding.UTF8, "application/json");
-                HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, c);
+                HttpContent content = new StringContent(body, Encoding.UTF8, "application/json");
+                HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, content);
                 if (result.IsSuccessStatusCode)
                 {
                     return true;
@@ -818,8 +818,8 @@ namespace Artnet2Twinkly
                         string textBaseUrl;
                         textBaseUrl = "http://" + tempStringInfo.OAuth.IPAddress + "/xled/v1/led/layout/full";
                         endPoint = new Uri(textBaseUrl, UriKind.Absolute);
-                        HttpContent c = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-                        HttpResponseMessage result = await tempStringInfo.httpClient.PostAsync(endPoint, c);
+                        HttpContent content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                        HttpResponseMessage result = await tempStringInfo.httpClient.PostAsync(endPoint, content);
                         if (result.IsSuccessStatusCode == false)
                         {
                             ret = false;
@@ -854,8 +854,8 @@ namespace Artnet2Twinkly
 
                     textBaseUrl = "http://" + singleStringInfo.OAuth.IPAddress + "/xled/v1/led/layout/full";
                     endPoint = new Uri(textBaseUrl, UriKind.Absolute);
-                    HttpContent c = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-                    HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, c);
+                    HttpContent content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                    HttpResponseMessage result = await singleStringInfo.httpClient.PostAsync(endPoint, content);
                     if (result.IsSuccessStatusCode)
                     {
                         return true;
@@ -966,9 +966,9 @@ namespace Artnet2Twinkly
 
             try
             {
-                HttpContent c = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
                 endPoint = new Uri(textBaseUrl, UriKind.Absolute);
-                HttpResponseMessage result = await stringInfo.httpClient.PostAsync(endPoint, c);
+                HttpResponseMessage result = await stringInfo.httpClient.PostAsync(endPoint, content);
                 DBFunctions.AddInitializationLogEntry("SetMode (url: " + textBaseUrl + ", string:" + stringInfo.Gestalt.DeviceName + ")", result.ToString());
                 if (result.IsSuccessStatusCode)
                 {
