@@ -71,7 +71,7 @@ namespace Artnet2Twinkly
 						if (stringInfo.DMX[9] != stringInfo.DMXLastFrame[9])
 						{
 							stringInfo.DMXLastFrame[9] = stringInfo.DMX[9];
-							var task = Task.Run(() =>{ return Connection.SetMode(stringInfo, "off"); });
+							Task.Run(() =>{ return Connection.SetMode(stringInfo, Connection.Mode.Off); });
 						}
 						success = true;
 						return success;
@@ -81,8 +81,8 @@ namespace Artnet2Twinkly
 					if (stringInfo.DMX[0] != stringInfo.DMXLastFrame[0])
 					{
 						stringInfo.DMXLastFrame[0] = stringInfo.DMX[0];
-						var task = Task.Run(() =>{ return Connection.SetBrightness(stringInfo, stringInfo.DMX[0]); });
-						var task2 = Task.Run(() =>{ return Connection.SetBrightness(stringInfo, stringInfo.DMX[0]); });
+						Task.Run(() =>{ return Connection.SetBrightness(stringInfo, stringInfo.DMX[0]); });
+						Task.Run(() =>{ return Connection.SetBrightness(stringInfo, stringInfo.DMX[0]); });
 					}
 
 					if (stringInfo.DMX[1] != stringInfo.DMXLastFrame[1])
@@ -90,35 +90,35 @@ namespace Artnet2Twinkly
 						stringInfo.DMXLastFrame[1] = stringInfo.DMX[1];
 						switch (stringInfo.DMX[1])
 						{
-							case >= (byte)0 and <= (byte)63:
-								var task = Task.Run(() => { return Connection.SetMode(stringInfo, "color"); });
+							case >= 0 and <= 63:
+								Task.Run(() => { return Connection.SetMode(stringInfo, Connection.Mode.Color); });
 								break;
-							case >= (byte)64 and <= (byte)127:
-								var task2 = Task.Run(() => { return Connection.SetMode(stringInfo, "movie"); });
+							case >= 64 and <= 127:
+								Task.Run(() => { return Connection.SetMode(stringInfo, Connection.Mode.Movie); });
 								break;
-							case >= (byte)128 and <= (byte)191:
-								var task3 = Task.Run(() => { return Connection.SetMode(stringInfo, "playlist"); });
+							case >= 128 and <= 191:
+								Task.Run(() => { return Connection.SetMode(stringInfo, Connection.Mode.Playlist); });
 								break;
 						}
 					}
 
 
-					if (stringInfo.DMX[1] >= (byte)0 && stringInfo.DMX[1] <= (byte)63)
+					if (stringInfo.DMX[1] >= 0 && stringInfo.DMX[1] <= 63)
 					{
 						if (stringInfo.DMX[2] != stringInfo.DMXLastFrame[2] || stringInfo.DMX[3] != stringInfo.DMXLastFrame[3] ||
 							stringInfo.DMX[4] != stringInfo.DMXLastFrame[4] || stringInfo.DMX[5] != stringInfo.DMXLastFrame[5])
 						{
 							Array.Copy(stringInfo.DMX, 2, stringInfo.DMXLastFrame, 2, 4);
-							var task = Task.Run(() =>{ return SetColor(stringInfo); });
+							Task.Run(() =>{ return SetColor(stringInfo); });
 						}
 					}
-					else if (stringInfo.DMX[1] >= (byte)64 && stringInfo.DMX[1] <= (byte)127)
+					else if (stringInfo.DMX[1] >= 64 && stringInfo.DMX[1] <= 127)
 					{
 						if (stringInfo.DMX[6] != stringInfo.DMXLastFrame[6])
 						{
 							stringInfo.DMXLastFrame[6] = stringInfo.DMX[6];
 							int movieIndex = Convert.ToInt32(Math.Floor((stringInfo.DMX[6]+1) / 8.0));
-							var task = Task.Run(() =>{ return SetMovie(stringInfo, movieIndex); });
+							Task.Run(() =>{ return SetMovie(stringInfo, movieIndex); });
 						}
 					}
 					success = true;
@@ -151,7 +151,7 @@ namespace Artnet2Twinkly
 			{
 				SavedStringInfo? savedStringInfo = DBFunctions.GetSavedStringInfoByGestalt(stringInfo.Gestalt);
 
-				double? minMS = (double?)(savedStringInfo?.TargetFramerate == null ? null : 1000.0 / savedStringInfo.TargetFramerate);
+				double? minMS = savedStringInfo?.TargetFramerate == null ? null : 1000.0 / savedStringInfo.TargetFramerate;
 
 				double delayMS = minMS ?? (33); //assume 30fps
 				if (savedStringInfo?.DisableFrameLimiter == false)
@@ -186,13 +186,13 @@ namespace Artnet2Twinkly
 				byte[] frameBytes = stringInfo.Frame.FrameBytes;
 				if (stringInfo.Layout?.TwinklySquareGridConversionIndex != null)
 				{
-					int totalBytes = stringInfo.Gestalt?.BytesPerLed ?? 3;
+					int bytesPerLed = stringInfo.Gestalt?.BytesPerLed ?? 3;
 					byte[] fixedPlacement = new byte[frameBytes.Length];
 					for (int i = 0; i < stringInfo.Gestalt.NumberOfLeds; i++)
 					{
-						for (int j = 0; j < totalBytes; j++)
+						for (int j = 0; j < bytesPerLed; j++)
 						{
-							fixedPlacement[stringInfo.Layout.TwinklySquareGridConversionIndex[i] * totalBytes + j] = frameBytes[i * totalBytes + j];
+							fixedPlacement[stringInfo.Layout.TwinklySquareGridConversionIndex[i] * bytesPerLed + j] = frameBytes[i * bytesPerLed + j];
 						}
 					}
 					stringInfo.Frame.FrameBytes = fixedPlacement;
@@ -242,11 +242,11 @@ namespace Artnet2Twinkly
 
 			try
 			{
-				HttpContent textRequest = new StringContent(colorString, Encoding.UTF8, "application/json");
+				HttpContent content = new StringContent(colorString, Encoding.UTF8, "application/json");
 
-				HttpResponseMessage resultText = await stringInfo.httpClient.PostAsync(new Uri(textBaseUrl, UriKind.Absolute), textRequest);
+				HttpResponseMessage result = await stringInfo.httpClient.PostAsync(new Uri(textBaseUrl, UriKind.Absolute), content);
 
-				if (resultText.IsSuccessStatusCode)
+				if (result.IsSuccessStatusCode)
 				{
 					return true;
 				}
@@ -271,10 +271,10 @@ namespace Artnet2Twinkly
 			string movieString = "{\"id\":" + index.ToString() + "}";
 			try
 			{
-				HttpContent textRequest = new StringContent(movieString, Encoding.UTF8, "application/json");
-				HttpResponseMessage resultText = await stringInfo.httpClient.PostAsync(new Uri(textBaseUrl, UriKind.Absolute), textRequest);
+				HttpContent content = new StringContent(movieString, Encoding.UTF8, "application/json");
+				HttpResponseMessage result = await stringInfo.httpClient.PostAsync(new Uri(textBaseUrl, UriKind.Absolute), content);
 
-				if (resultText.IsSuccessStatusCode)
+				if (result.IsSuccessStatusCode)
 				{
 					return true;
 				}
