@@ -24,7 +24,7 @@ namespace Artnet2Twinkly
 			int end = 0;
 			if (this != null)
 			{
-				if (DBFunctions.SettingValues.Protocol == 4)
+				if (DBFunctions.SettingValues.Protocol == (int)PROTOCOL_TYPE.DMX)
 					return StartChannel + 10 - 1;
 				if (Program.GetIsLoggedIn())
 				{
