@@ -8,7 +8,7 @@ namespace Artnet2Twinkly
 		[Key]
 		public int ID { get; set; }
 		public string? GridName { get; set; }		
-		public decimal XYAspectRatio { get; set; } = (decimal)1;
+		public decimal XYAspectRatio { get; set; } = 1;
 
 		public int StartChannel { get; set; }
 
