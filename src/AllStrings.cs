@@ -34,9 +34,9 @@ namespace Artnet2Twinkly
             Task.WaitAll(stringInfo.Values.Where(x => x?.OAuth != null && x.Gestalt != null).Select(x => Connection.SetMode(x, mode)).ToArray());
         }
 
-        public static async Task ValidateAndRepairOauth(bool streaming, params StringInfo[] s)
+        public static async Task ValidateAndRepairOauth(bool streaming, params StringInfo[] stringInfos)
         {
-            foreach (StringInfo singleStringInfo in (s?.Length > 0 ? s : stringInfo.Values.ToArray()).Where(x => x?.OAuth != null && x.Gestalt != null))
+            foreach (StringInfo singleStringInfo in (stringInfos?.Length > 0 ? stringInfos : stringInfo.Values.ToArray()).Where(x => x?.OAuth != null && x.Gestalt != null))
             {
                 if (singleStringInfo.OAuth.ExpirationTimeUTC > DateTime.UtcNow && await Connection.ValidateOAuth(singleStringInfo))
                 {
