@@ -21,9 +21,9 @@ namespace Artnet2Twinkly
 			Span<byte> newDataSpan = newData;
 			for (int i = 0; i < height; i++)
 			{
-				Span<byte> kRow = bytesSpan.Slice(i * inputRowBytes, inputRowBytes);
-				Span<byte> kNewRow = newDataSpan.Slice(i * newRowBytes, keepChannelCount);
-				kRow.CopyTo(kNewRow);
+				Span<byte> row = bytesSpan.Slice(i * inputRowBytes, inputRowBytes);
+				Span<byte> newRow = newDataSpan.Slice(i * newRowBytes, keepChannelCount);
+				row.CopyTo(newRow);
 			}
 			return newData;
 		}
